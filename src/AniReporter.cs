@@ -46,7 +46,7 @@ public class AniReporter : MonoBehaviour
 			{
 				// Face parts with these names get a component that shows them only at right-angle
 				// rotations.
-				sub.gameObject.AddComponent<AniReporterFrameSnap>();
+				aniFrameStops.Add(sub.gameObject.AddComponent<AniReporterFrameSnap>());
 			}
 		}
 	
@@ -118,6 +118,7 @@ public class AniReporter : MonoBehaviour
 		
 		string clip = getClip();
 		float t = play(clip);
+		SfxManager.playVoiceSet("news", transform.position);
 		
 		yield return new WaitForSeconds(t+0.1f);
 		// Starts itself again after each clip, so it loops until stop() ends all coroutines.

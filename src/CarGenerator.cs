@@ -44,10 +44,10 @@ public class CarGenerator : MonoBehaviour
 			CmpVehicle veh = ch.GetComponent<CmpVehicle>();
 			if(veh != null)
 			{
-				// Regular cars, buses and vans all count as plain cars.
+				// Regular cars, minis and vans all count as plain cars.
 				if(veh.type == CmpVehicle.e_type.regular)
 					max_cars++;
-				else if(veh.type == CmpVehicle.e_type.bus)
+				else if(veh.type == CmpVehicle.e_type.mini)
 					max_cars++;
 				else if(veh.type == CmpVehicle.e_type.van)
 					max_cars++;
@@ -206,7 +206,7 @@ public class CarGenerator : MonoBehaviour
 				if(type == e_seedType.car)
 				{
 					if(c.type == CmpVehicle.e_type.regular || 
-					   c.type == CmpVehicle.e_type.bus ||
+					   c.type == CmpVehicle.e_type.mini ||
 					   c.type == CmpVehicle.e_type.van)
 					{
 						consider.Add(c);
@@ -220,9 +220,9 @@ public class CarGenerator : MonoBehaviour
 				else if(type == e_seedType.truck &&
 						c.type == CmpVehicle.e_type.truck)
 				{
-					// Trucks carrying casualties are allowed only on tiles with more than two cop
+					// Trucks carrying cops are allowed only on tiles with more than two cop
 					// slots. Heavy tanks are allowed only where max_tanks is over 3.
-					if(c.HumansType == CmpVehicle.e_humans.casualties)
+					if(c.HumansType == CmpHuman.e_type.cop)
 					{
 						if(tileId.max_carsCop > 2)
 							consider.Add(c);
@@ -277,7 +277,7 @@ public class CarGenerator : MonoBehaviour
 			CmpVehicle.e_type type = car.type;
 			// Each count is floored at 0 so it never goes negative.
 			if(type == CmpVehicle.e_type.regular ||
-			   type == CmpVehicle.e_type.bus ||
+			   type == CmpVehicle.e_type.mini ||
 			   type == CmpVehicle.e_type.van)
 				tileId.num_cars = Mathf.Max(0, tileId.num_cars-1);
 			

@@ -136,6 +136,7 @@ public class CmpHelicopter : MonoBehaviour
 		{
 			m_exploded = true;
 			isDestoyed = true;
+			ScoringControl.score(ScoringControl.e_type.helicopter, transform.position);
 			
 			m_modelDestroyed.renderer.enabled = true;
 			m_modelNormal.renderer.enabled = false;

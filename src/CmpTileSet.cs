@@ -896,7 +896,7 @@ public class CmpTileSet : MonoBehaviour
                         m_nodesHuman1.Add(node);
                     }
                 }
-                else if (node.type == CmpNode.e_type.road)
+                else if (node.type == CmpNode.e_type.car)
                 {
                     hasNodesCars = true;
 

@@ -664,7 +664,7 @@ public class CmpVehicle: MonoBehaviour
       if (feet.switchMode != CmpFeet.e_switchModes.hidden)
       {
         m_pathIndex = -1;
-        if (feet.switchMode == CmpFeet.e_switchModes.stick)
+        if (feet.switchMode == CmpFeet.e_switchModes.stomp)
         {
           // In stick mode only regular, mini and cop vehicles are crushed: flattened, emptied of
           // energy and destroyed at once. initPath restores the scale.

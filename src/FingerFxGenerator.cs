@@ -84,6 +84,20 @@ public class FingerFxGenerator : MonoBehaviour
 
 	public static void stampFx(Vector3 pos, bool isLeft)
 	{
+		// The right foot's print is the left one mirrored, as the feet themselves are.
+		Transform t = getStamp();
+		t.position = new Vector3(pos.x, Constants.z_fingerStamp, pos.z);
+		t.localScale = new Vector3(isLeft ? instance.feetScale : -instance.feetScale, instance.feetScale, instance.feetScale);
+		setVisible(t, true, false);
+		
+		ParticleEmitter sm = getSmoke();
+		if(sm != null)
+		{
+			sm.transform.position = pos;
+			setVisible(sm.transform, true, true);
+			sm.Emit();
+			instance.StartCoroutine(instance.ieRemoveSmoke(sm));
+		}
 	}
 	
 	private static ParticleEmitter getSmoke()

@@ -32,7 +32,7 @@ public class FxGenerator : MonoBehaviour {
 			
 			// Every child of fxObjs must carry a CmpExplode, because cS is used without a check.
 			CmpExplode cS = t.GetComponent<CmpExplode>();
-			if(cS.type == CmpExplode.e_type.bloodsplash)
+			if(cS.type == CmpExplode.e_type.smoke)
 				m_expl0_free.Add(cS);
 			
 			if(cS.type == CmpExplode.e_type.fireball)
@@ -56,7 +56,7 @@ public class FxGenerator : MonoBehaviour {
 			bool oneClose = false;
 			ArrayList active;
 			// Any type other than the first three uses the muzzleFlash pool.
-			if(type == CmpExplode.e_type.bloodsplash)
+			if(type == CmpExplode.e_type.smoke)
 				active = instance.m_expl0_use;
 			else if(type == CmpExplode.e_type.fireball)
 				active = instance.m_expl1_use;
@@ -95,7 +95,7 @@ public class FxGenerator : MonoBehaviour {
 		ArrayList free;
 		ArrayList use;
 		
-		if(type == CmpExplode.e_type.bloodsplash)
+		if(type == CmpExplode.e_type.smoke)
 		{
 			free = instance.m_expl0_free;
 			use = instance.m_expl0_use;
@@ -152,7 +152,7 @@ public class FxGenerator : MonoBehaviour {
 		ArrayList free;
 		ArrayList use;
 		
-		if(e.type == CmpExplode.e_type.bloodsplash)
+		if(e.type == CmpExplode.e_type.smoke)
 		{
 			free = instance.m_expl0_free;
 			use = instance.m_expl0_use;

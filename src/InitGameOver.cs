@@ -63,6 +63,7 @@ public class InitGameOver : MonoBehaviour {
 				Debug.Log("GAME OVER NO MATCHING ID!?! >"+id+"<");
 				break;
 			}
+			Level.gameOverData = go;
 			
 			
 

@@ -5,6 +5,7 @@ public class MasterControl : MonoBehaviour
 {
 	[HideInInspector]
     public static MasterControl instance = null;
+    public const int LAYER_FX = 9;
     public CmpFeet _Feet0, _Feet1;
     public Camera camMain, camFx, camFinger;
     public Transform nodeShake;
