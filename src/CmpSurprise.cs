@@ -19,6 +19,7 @@ public class CmpSurprise : MonoBehaviour
 	{
 		// The last started instance wins; static init and the hit handlers use it.
 		instance = this;
+		Constants.specialPower = false;
 		
 		m_collider = gameObject.AddComponent<SphereCollider>();
 		m_collider.radius = 22.0f;

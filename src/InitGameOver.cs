@@ -76,8 +76,7 @@ public class InitGameOver : MonoBehaviour {
 			
 			
 			
-			// Every id except "distance" marks the level complete, including the failing ids.
-			if(id != "distance")
+			// Every id marks the level complete, including the failing ids.
 				Level.setLevelComplete(Level.level.levelNum);
 			
 			if (GameCenterBinding.isGameCenterAvailable()) {

@@ -544,8 +544,7 @@ public class ScoringControl : MonoBehaviour {
 	{
 		int nAvoidTotal=0;
 		int nAvoidNeed=0;
-		// A failed level is triggered once every avoid type's count is still at or below its
-		// limit.
+		// A failed level is triggered once every avoid type's count is over its limit.
 		foreach(DictionaryEntry de in Level.level.a_avoid)
 		{
 			nAvoidTotal++;
@@ -553,7 +552,7 @@ public class ScoringControl : MonoBehaviour {
 			{
 				int nCurrent=(int)instance.a_typeAvoidCount[de.Key];
 				int nNeed=(int)de.Value;
-				if(nNeed>=nCurrent)
+				if(nCurrent>nNeed)
 				{
 					nAvoidNeed++;
 				}

@@ -17,6 +17,7 @@ public class StopControl : MonoBehaviour {
 	public static float blockTime=-2000.0f;
 	void Start () {
 		instance=this;
+		blockZ=-1;
 	}
 	void Update () {
 		if(Constants.pause==false)

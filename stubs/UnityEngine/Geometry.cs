@@ -30,19 +30,17 @@ namespace UnityEngine
 
     public struct Ray
     {
-        public Vector3 origin;
-        Vector3 dir;
+        public Vector3 origin, direction;
 
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 
-        public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return origin + dir * distance; }
+        public Vector3 GetPoint(float distance) { return origin + direction * distance; }
     }
 
     public struct Plane
     {
-        public Vector3 normal;
-        public float distance;
+        Vector3 normal;
+        float distance;
 
         public Plane(Vector3 inNormal, Vector3 inPoint)
         {
@@ -63,23 +61,24 @@ namespace UnityEngine
 
     public struct Bounds
     {
-        public Vector3 center, extents;
+        public Vector3 center;
+        Vector3 ext;
 
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; ext = size * 0.5f; }
 
-        public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
-        public Vector3 min { get { return center - extents; } }
-        public Vector3 max { get { return center + extents; } }
+        public Vector3 size { get { return ext * 2f; } }
+        public Vector3 min { get { return center - ext; } }
+        public Vector3 max { get { return center + ext; } }
 
-        void SetMinMax(Vector3 lo, Vector3 hi) { extents = (hi - lo) * 0.5f; center = lo + extents; }
-
-        public void Encapsulate(Vector3 p)
+        // Grows to hold b (from a default Bounds this includes the origin, as in the engine).
+        public void Encapsulate(Bounds b)
         {
-            Vector3 lo = min, hi = max;
-            SetMinMax(new Vector3(System.Math.Min(lo.x, p.x), System.Math.Min(lo.y, p.y), System.Math.Min(lo.z, p.z)),
-                      new Vector3(System.Math.Max(hi.x, p.x), System.Math.Max(hi.y, p.y), System.Math.Max(hi.z, p.z)));
+            Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
+            lo = new Vector3(System.Math.Min(lo.x, blo.x), System.Math.Min(lo.y, blo.y), System.Math.Min(lo.z, blo.z));
+            hi = new Vector3(System.Math.Max(hi.x, bhi.x), System.Math.Max(hi.y, bhi.y), System.Math.Max(hi.z, bhi.z));
+            ext = (hi - lo) * 0.5f;
+            center = lo + ext;
         }
-        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 
         public bool Contains(Vector3 p)
         {
@@ -87,27 +86,20 @@ namespace UnityEngine
             return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
         }
 
-        public bool Intersects(Bounds b)
-        {
-            Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
-            return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-        }
-
         // Slab test: distance along the ray to the box (0 if the origin is inside).
         internal bool IntersectRay(Ray ray, out float distance)
         {
             float t0 = 0, t1 = float.MaxValue;
-            Vector3 o = ray.origin, d = ray.direction, lo = min, hi = max;
+            Vector3 lo = min, hi = max;
             for (int i = 0; i < 3; i++)
             {
-                float oi = i == 0 ? o.x : i == 1 ? o.y : o.z, di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-                float l = i == 0 ? lo.x : i == 1 ? lo.y : lo.z, h = i == 0 ? hi.x : i == 1 ? hi.y : hi.z;
-                if (System.Math.Abs(di) < 1e-9f)
+                float o = Axis(ray.origin, i), d = Axis(ray.direction, i), l = Axis(lo, i), h = Axis(hi, i);
+                if (System.Math.Abs(d) < 1e-9f)
                 {
-                    if (oi < l || oi > h) { distance = 0; return false; }
+                    if (o < l || o > h) { distance = 0; return false; }
                     continue;
                 }
-                float a = (l - oi) / di, b = (h - oi) / di;
+                float a = (l - o) / d, b = (h - o) / d;
                 if (a > b) { float s = a; a = b; b = s; }
                 if (a > t0) t0 = a;
                 if (b < t1) t1 = b;
@@ -116,5 +108,7 @@ namespace UnityEngine
             distance = t0;
             return true;
         }
+
+        static float Axis(Vector3 v, int i) { return i == 0 ? v.x : i == 1 ? v.y : v.z; }
     }
 }

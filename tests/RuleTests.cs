@@ -1,0 +1,337 @@
+// The rules the jobs rest on, each through the game's own code in a scene built as the host builds it.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class RuleTests
+{
+	// What the game prints while a direct call runs.
+	static string Out(Action call)
+	{
+		StringWriter w = new StringWriter();
+		TextWriter old = Console.Out;
+		Console.SetOut(w);
+		try { call(); } finally { Console.SetOut(old); }
+		return w.ToString();
+	}
+
+	static void Score(ScoringControl.e_type type) { ScoringControl.score(type, new Vector3(0, 0, 500)); }
+	static int Points { get { return ScoringControl.instance.scoreCount; } }
+	static bool Roars() { return Play.Run("screen").Contains(" roar0"); }
+	static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
+
+	// The game scene, playing level N.
+	static void Game(int level)
+	{
+		Play.Start(1);
+		PlayerPrefs.SetInt("levelLoad", level);
+		Play.Run("wait 1");
+	}
+
+	[Fact]
+	public void TileSeedingPlaysTheStartSequenceThenSkipsTilesInUseAndDoubleStops()
+	{
+		Game(1);
+		CmpTileSet[] lib = Level.level.getTileLib();
+		int stopIdx = Array.FindIndex(lib, t => t.isStopTile);
+		// Seeding from the two stop tiles and four others, with the last two picks in use.
+		List<CmpTileSet> seedable = lib.Where(t => t.isStopTile).Concat(lib.Where(t => !t.isStopTile).Skip(1).Take(4)).ToList();
+		LevelData d = new LevelData();
+		d.seedVal = 11;
+		d.a_tilesAll.AddRange(lib);
+		d.a_tilesSeed.AddRange(seedable);
+		d.setInitialFixedTileSequence(new int[] { stopIdx, stopIdx, 0 });
+		d.init();
+		// The start sequence ignores use, stop spacing and seeding: the same stop tile twice, then the unseeded intro.
+		ArrayList use = new ArrayList { lib[stopIdx] };
+		Assert.Same(lib[stopIdx], d.getNextTileSeeded(use));
+		Assert.Same(lib[stopIdx], d.getNextTileSeeded(use));
+		Assert.Same(lib[0], d.getNextTileSeeded(use));
+		CmpTileSet last = lib[0];
+		int stops = 0;
+		use.Clear();
+		for (int i = 0; i < 300; i++)
+		{
+			CmpTileSet t = d.getNextTileSeeded(use);
+			Assert.Contains(t, seedable);
+			Assert.DoesNotContain(t, use.Cast<CmpTileSet>());
+			Assert.False(t.isStopTile && last.isStopTile, "two stop tiles in a row at pick " + i);
+			if (t.isStopTile) stops++;
+			use.Add(t);
+			if (use.Count > 2) use.RemoveAt(0);
+			last = t;
+		}
+		Assert.InRange(stops, 30, 150);
+	}
+
+	[Fact]
+	public void LevelGeneratorAddsOneTileAtATimeAndRecyclesTheOldestButNeverTheLast()
+	{
+		Game(0);
+		LevelData lvl = Level.level;
+		CmpTileSet[] lib = lvl.getTileLib();
+		Func<int> inUse = () => lib.Count(t => t.gameObject.active);
+		lvl.init();
+		LevelGenerator.instance.reset(lvl);
+		Assert.Equal(0, inUse());
+		LevelGenerator.update(1, 0);
+		CmpTileSet first = lib[0];
+		Assert.True(first.gameObject.active);
+		Assert.Equal(0, first.transform.position.z);
+		Assert.Equal(640, first.length);
+		LevelGenerator.update(1, 0);
+		Assert.Equal(1, inUse());
+		// A far clip adds one tile per call, each at the end of the one before.
+		LevelGenerator.update(9000, 0);
+		CmpTileSet second = lib.Single(t => t.gameObject.active && t != first);
+		Assert.Equal(640, second.transform.position.z);
+		LevelGenerator.update(9000, 0);
+		CmpTileSet third = lib.Single(t => t.gameObject.active && t != first && t != second);
+		Assert.Equal(640 + second.length, third.transform.position.z);
+		// The near clip passing the first tile's end frees it; then the next; the last stays.
+		LevelGenerator.update(0, 641);
+		Assert.False(first.gameObject.active);
+		Assert.Equal(2, inUse());
+		LevelGenerator.update(0, 640 + second.length);
+		Assert.True(second.gameObject.active);
+		LevelGenerator.update(0, 100000);
+		Assert.False(second.gameObject.active);
+		LevelGenerator.update(0, 100000);
+		Assert.True(third.gameObject.active);
+		Assert.Equal(1, inUse());
+		// A freed tile can come back, placed at the new end.
+		LevelGenerator.update(9000, 0);
+		Assert.Equal(2, inUse());
+		Assert.Equal(640 + second.length + third.length, lib.Single(t => t.gameObject.active && t != third).transform.position.z);
+	}
+
+	[Fact]
+	public void ScoringPaysPointsPerGroupAndCombosAndTheDestroyGoalEndsTheLevel()
+	{
+		Game(0);
+		Level.level.setDestroy(ScoringControl.e_type.tank, 2);
+		PlayerPrefs.SetInt("score_0", 10);
+		PlayerPrefs.SetInt("trackCountLast_0", 5);
+		int s0 = Points;
+		Score(ScoringControl.e_type.humanCivilian);
+		Assert.Equal(s0 + 50, Points);
+		// A tank within 0.3 s of the human is a two-hit combo: its 3000 again, twice, once the window closes.
+		Score(ScoringControl.e_type.tank);
+		Assert.Equal(s0 + 3050, Points);
+		Play.Run("wait 0.5");
+		Assert.Equal(s0 + 9050, Points);
+		// A hit after the window starts a new chain and pays no combo; one tank of two ends nothing.
+		Score(ScoringControl.e_type.humanCop);
+		Play.Run("wait 0.5");
+		Assert.Equal(s0 + 9100, Points);
+		Assert.Equal(-1, PlayerPrefs.GetInt("levelLeave", -1));
+		// Level complete saves a higher score as the best and replaces the counts of the run before.
+		Level.setLevelComplete(0);
+		Assert.Equal(s0 + 9100, PlayerPrefs.GetInt("score_0"));
+		Assert.Equal(0, PlayerPrefs.GetInt("trackCountLast_0"));
+		Assert.Equal(1, PlayerPrefs.GetInt("trackCountLast_12"));
+		PlayerPrefs.SetInt("score_0", 999999);
+		// The second tank meets the goal: the run ends as a success with its score; a higher best stays.
+		string log = Out(() => Score(ScoringControl.e_type.tank));
+		int s = s0 + 12100;
+		Assert.Equal(s, Points);
+		Assert.Contains("game center: reportScore " + s + " highscores", log);
+		Assert.True(Level.gameOverData.success);
+		Assert.Equal(s, Level.gameOverData.score);
+		Assert.Equal(0, PlayerPrefs.GetInt("levelLeave"));
+		Assert.Equal(s, PlayerPrefs.GetInt("gameOverScore"));
+		Assert.Equal(999999, PlayerPrefs.GetInt("score_0"));
+		Assert.Equal(2, PlayerPrefs.GetInt("trackCountLast_12"));
+		Assert.Equal(1, PlayerPrefs.GetInt("trackCountLast_14"));
+		Play.Run("wait 4");
+		Assert.Equal(0, Scenes.current);
+	}
+
+	[Fact]
+	public void TheAvoidGoalFailsTheRunOnlyPastItsLimit()
+	{
+		Game(0);
+		Level.level.setAvoid(ScoringControl.e_type.humanCop, 1);
+		Score(ScoringControl.e_type.humanCivilian);
+		Score(ScoringControl.e_type.humanCop);
+		Score(ScoringControl.e_type.humanCivilian);
+		Assert.Equal(-1, PlayerPrefs.GetInt("levelLeave", -1));
+		Score(ScoringControl.e_type.humanCop);
+		Assert.False(Level.gameOverData.success);
+		Assert.Equal(0, PlayerPrefs.GetInt("levelLeave", -1));
+	}
+
+	[Fact]
+	public void TrapsAndBulletsDrainEnergyRoarInTheirWindowAndGainsStopAt100()
+	{
+		Game(0);
+		BulletGenerator.EXIT(); // the street's own fire would add to the counts
+		MasterControl m = MasterControl.instance;
+		m.health = 50;
+		MasterControl.addHealth();
+		Assert.Equal(75, m.health);
+		MasterControl.addHealth();
+		MasterControl.addHealth();
+		Assert.Equal(100, m.health);
+		MasterControl.hitTrap(Vector3.zero, true);
+		Assert.Equal(75, m.health);
+		MasterControl.hitTrap(Vector3.zero, false);
+		Assert.Equal(60, m.health);
+		Assert.True(Roars());
+		// A fresh window: four strong hits count 8 and do not roar, one weak hit more does.
+		Play.Run("wait 4.5");
+		Assert.False(Roars());
+		m.health = 60;
+		for (int i = 0; i < 4; i++) MasterControl.hitBullet(Vector3.zero, true);
+		Assert.Equal(50, m.health, 3);
+		Assert.False(Roars());
+		MasterControl.hitBullet(Vector3.zero, false);
+		Assert.Equal(49.7f, m.health, 3);
+		Assert.True(Roars());
+		// Hits in two windows are not added up: 5 + 5 weak hits, 4.5 s apart, do not roar.
+		Play.Run("wait 4.5");
+		for (int i = 0; i < 5; i++) MasterControl.hitBullet(Vector3.zero, false);
+		Play.Run("wait 4.5");
+		for (int i = 0; i < 5; i++) MasterControl.hitBullet(Vector3.zero, false);
+		Assert.False(Roars());
+		m.health = 0.2f;
+		MasterControl.hitBullet(Vector3.zero, true);
+		Assert.Equal(0, m.health);
+	}
+
+	[Fact]
+	public void MenuOpensTitleOrTheLeftLevelsGameOverScreen()
+	{
+		Play.Start(0);
+		string title = Play.Run("wait 2\nscreen");
+		Assert.Contains("sprite titleBkgArt_1", title);
+		PlayerPrefs.SetInt("levelLeave", 0);
+		Play.Start(0, restart: true);
+		Assert.Contains("sprite titleBkgArt_1", Play.Run("wait 2\nscreen"));
+		Assert.Equal(-1, PlayerPrefs.GetInt("levelLeave"));
+		Assert.Equal(0, PlayerPrefs.GetInt("numPlayed"));
+		PlayerPrefs.SetInt("levelLeave", 2);
+		PlayerPrefs.SetInt("score_2", 123456);
+		Play.Start(0, restart: true);
+		string over = Play.Run("wait 2\nscreen");
+		Assert.Contains("sprite gameOverBkg_1", over);
+		Assert.DoesNotContain("titleBkgArt_1", over);
+		Assert.Contains("text \"TIME TRIAL\"", over);
+		Assert.Contains("text \"BEST $ 123,456\"", over);
+		Assert.Equal(2, Level.level.levelNum);
+		Assert.Equal(-1, PlayerPrefs.GetInt("levelLeave"));
+		Assert.Equal(1, PlayerPrefs.GetInt("numPlayed"));
+		// Read once: the next start opens the title again.
+		Play.Start(0, restart: true);
+		Assert.Contains("sprite titleBkgArt_1", Play.Run("wait 2\nscreen"));
+	}
+
+	[Fact]
+	public void ComboAchievementsAreReportedOnceEach()
+	{
+		Game(0);
+		string log = Out(() => { for (int i = 0; i < 30; i++) Score(ScoringControl.e_type.humanCivilian); });
+		Assert.True(ScoringControl.instance.AchievementsCheckMultiply24());
+		Play.Run("wait 0.5");
+		log += Out(() => { for (int i = 0; i < 30; i++) Score(ScoringControl.e_type.humanCivilian); });
+		Assert.Equal(1, Count(log, "game center: reportAchievement multiply16 100"));
+		Assert.Equal(1, Count(log, "game center: reportAchievement multiply24 100"));
+		Assert.Equal(2, Count(log, "game center: reportAchievement"));
+	}
+
+	[Fact]
+	public void BriefingShowsTheBestScoreWithCommasInHelpMode()
+	{
+		Play.Start(0);
+		PlayerPrefs.SetInt("score_1", 123456);
+		string title = Play.Run("wait 3\nscreen");
+		Match b = Regex.Match(title, "^sprite titleStart_1 (\\S+) (\\S+) (\\S+) (\\S+)$", RegexOptions.Multiline);
+		Assert.True(b.Success, title);
+		float[] v = Enumerable.Range(1, 4).Select(i => float.Parse(b.Groups[i].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+		Play.Tap(v[0] + v[2] / 2, 960 - v[1] - v[3] / 2);
+		string brief = Play.Run("wait 1.5\nscreen");
+		Assert.Contains("text \"HOW TO PLAY\"", brief);
+		Assert.Contains("text \"$ 123,456\"", brief);
+	}
+
+	[Fact]
+	public void SpriteQuadsFollowTheirClientAndUvAnimationsStepAtTheirRate()
+	{
+		Game(0);
+		LinkedSpriteManager m = new GameObject("sprites").AddComponent<LinkedSpriteManager>();
+		Mesh mesh = m.GetComponent<MeshFilter>().mesh;
+		GameObject client = new GameObject("client");
+		client.transform.position = new Vector3(10, 0, 20);
+		Sprite s = m.AddSprite(client, 4, 2, new Vector2(0.5f, 0.5f), new Vector2(0.25f, 0.25f), false, SpriteManager.SPRITE_PLANE.XZ, 0);
+		Play.Run("wait 0.04");
+		Assert.Equal(new[] { new Vector3(8, 0, 21), new Vector3(8, 0, 19), new Vector3(12, 0, 19), new Vector3(12, 0, 21) }, mesh.vertices);
+		Assert.Equal(new[] { new Vector2(0.5f, 0.75f), new Vector2(0.5f, 0.5f), new Vector2(0.75f, 0.5f), new Vector2(0.75f, 0.75f) }, mesh.uv);
+		client.transform.position = new Vector3(0, 5, 100);
+		Play.Run("wait 0.04");
+		Assert.Equal(new Vector3(-2, 5, 101), mesh.vertices[0]);
+		Assert.Equal(new Vector3(2, 5, 99), mesh.vertices[2]);
+		// Hidden, the quad collapses and stays put.
+		s.hidden = true;
+		client.transform.position = new Vector3(50, 0, 0);
+		Play.Run("wait 0.04");
+		Assert.All(mesh.vertices, p => Assert.Equal(Vector3.zero, p));
+		// Three cells of a 2 x 2 sheet at 10 fps, repeated once.
+		UVAnimation a = new UVAnimation();
+		a.name = "walk";
+		a.loopCycles = 1;
+		a.BuildUVAnim(new Vector2(0, 0.75f), new Vector2(0.25f, 0.25f), 2, 2, 3, 10);
+		s.AddAnimation(a);
+		s.PlayAnim("walk");
+		s.PauseAnim();
+		Func<Vector2> cell = () => { Play.Run("wait 0.04"); return mesh.uv[1]; };
+		Assert.Equal(new Vector2(0, 0.75f), cell());
+		Assert.True(s.StepAnim(0.05f));
+		Assert.Equal(new Vector2(0, 0.75f), cell());
+		Assert.True(s.StepAnim(0.06f));
+		Assert.Equal(new Vector2(0.25f, 0.75f), cell());
+		Assert.True(s.StepAnim(0.1f));
+		Assert.Equal(new Vector2(0, 0.5f), cell());
+		Assert.True(s.StepAnim(0.1f));
+		Assert.Equal(new Vector2(0, 0.75f), cell());
+		Assert.True(s.StepAnim(0.2f));
+		Assert.False(s.StepAnim(0.1f));
+		Assert.Equal(new Vector2(0, 0.5f), cell());
+		// Played by the manager, it runs out in 6 cells and holds the last one.
+		s.PlayAnim("walk");
+		Play.Run("wait 0.1");
+		Assert.Equal(new Vector2(0.25f, 0.75f), cell());
+		Play.Run("wait 1");
+		Assert.Equal(new Vector2(0, 0.5f), cell());
+	}
+
+	[Fact]
+	public void InputEventsFollowTheFirstFingerOnly()
+	{
+		Play.Start(0);
+		Play.Run("wait 0.5");
+		List<string> events = new List<string>();
+		InputIOS.fnDelegateMouseEvent click = f => events.Add("click " + f.pos.x + " " + f.pos.y);
+		InputIOS.fnDelegateMouseEvent release = f => events.Add("release");
+		InputIOS.registerEventClick(click);
+		InputIOS.registerEventRelease(release);
+		try
+		{
+			Play.Run("down 1 500 500\nwait 0.2\nup 1\nwait 0.2");
+			Assert.Empty(events);
+			Play.Run("down 0 100 200\nwait 0.2\nmove 0 150 250\nwait 0.2");
+			Assert.Equal(new[] { "click 100 200" }, events);
+			Play.Run("up 0\nwait 0.2");
+			Assert.Equal(new[] { "click 100 200", "release" }, events);
+			InputIOS.removeEvent(click);
+			InputIOS.removeEvent(release);
+			Play.Tap(100, 200);
+			Assert.Equal(2, events.Count);
+		}
+		finally { InputIOS.removeEvent(click); InputIOS.removeEvent(release); }
+	}
+}
