@@ -193,7 +193,7 @@ public class JobTests
 		Play.Start(1);
 		PlayerPrefs.SetInt("trackCountLast_0", 5);
 		string o = Play.Run("wait 1") + Walk(400) + Walk(400);
-		Assert.Equal(1, Regex.Matches(WaitFor("GAME OVER: \"distance\"", 3, o), "GAME OVER").Count);
+		Assert.Single(Regex.Matches(WaitFor("GAME OVER: \"distance\"", 3, o), "GAME OVER"));
 		// The run's own counts replace those of the run before.
 		object cars = ScoringControl.instance.a_typeHitCount[ScoringControl.e_type.car];
 		Assert.Equal(cars == null ? 0 : (int)cars, PlayerPrefs.GetInt("trackCountLast_0"));
