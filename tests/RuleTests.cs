@@ -334,4 +334,60 @@ public class RuleTests
 		}
 		finally { InputIOS.removeEvent(click); InputIOS.removeEvent(release); }
 	}
+
+	[Fact]
+	public void TrapsTrainsAndHelicoptersGoOffUnderTheFeet()
+	{
+		Game(1);
+		BulletGenerator.EXIT(); // the street's own fire would drain energy too
+		MasterControl m = MasterControl.instance;
+		Transform foot = m._Feet0.transform;
+		Func<ScoringControl.e_type, int> hits = t => Convert.ToInt32(ScoringControl.instance.a_typeHitCount[t]);
+		// Lifts and plants both feet; a camera shake while planting makes a kick instead, so then it plants again.
+		Action plant = () =>
+		{
+			for (int i = 0; i < 10 && (i == 0 || m._Feet0.switchMode != CmpFeet.e_switchModes.stomp); i++)
+				Play.Run("up 0\nup 1\nwait 1.2\ndown 0 200 300\ndown 1 440 300\nwait 0.3");
+			Assert.Equal(CmpFeet.e_switchModes.stomp, m._Feet0.switchMode);
+		};
+		plant();
+		// A trap laid under the foot goes off on the next frame and hides, ready for another. The frame
+		// drains 1/30 more; a passer-by squashed under the foot in it gives 0.3 back.
+		CmpTrap trap = LevelGenerator.instance.traps[0];
+		for (int i = 0; i < 2; i++)
+		{
+			float h = m.health;
+			trap.init(foot.position);
+			Play.Run("wait 0.034");
+			Assert.InRange(h - m.health, 24, 25.04f);
+			Assert.True(trap.isHidden);
+			Play.Run("wait 0.034");
+		}
+		// The train of a static node, brought under the foot, explodes once, stomped on again or not.
+		CmpNodeStatic node = Host.objects.Single(g => g.name == "train0(Clone)").transform.parent.GetComponent<CmpNodeStatic>();
+		node.init(1, null);
+		node.transform.position = foot.position;
+		Play.Run("wait 0.1");
+		Assert.Equal(1, hits(ScoringControl.e_type.train));
+		plant();
+		Assert.Equal(1, hits(ScoringControl.e_type.train));
+		// A flying helicopter counts a hit per contact: moved onto the foot for a frame, then aside (for 3 s
+		// after the 15th, which do nothing yet). The 16th brings it down, and it scores once.
+		CmpHelicopter heli = Host.objects.Single(g => g.name == "heli0(Clone)").GetComponent<CmpHelicopter>();
+		node = heli.transform.parent.GetComponent<CmpNodeStatic>();
+		CmpTileSet tile = node.transform.parent.GetComponent<CmpTileSet>();
+		tile.max_helicopters = 1;
+		node.init(1, tile);
+		for (int i = 0; i < 16; i++)
+		{
+			node.transform.position = foot.position + new Vector3(1000, 0, 0);
+			Play.Run(i == 15 ? "wait 3" : "wait 0.034");
+			Assert.False(heli.isDestoyed);
+			node.transform.position = foot.position - new Vector3(heli.transform.localPosition.x, 0, 0); // it sways sideways
+			Play.Run("wait 0.034");
+		}
+		Play.Run("wait 3");
+		Assert.True(heli.isDestoyed);
+		Assert.Equal(1, hits(ScoringControl.e_type.helicopter));
+	}
 }
