@@ -221,7 +221,9 @@ public static partial class Scenes
 	}
 
 	// A street tile: the origin is its near edge, "roads" gives its length; buildings, car and human
-	// nodes on both sides; some tiles also have a crowd, static nodes, a stop or props.
+	// nodes on both sides; some tiles also have a crowd, static nodes, a stop or props. Car nodes stand
+	// at the cross streets on the tile's edges; the buildings stand beside the road, mid-tile, clear of the
+	// traffic crossing there.
 	static void Tile(Transform tiles, string name, int i, GameObject heliGun, GameObject heliRocket, GameObject train, GameObject barrier)
 	{
 		float len = 640 + i % 4 * 128;
@@ -232,7 +234,7 @@ public static partial class Scenes
 		GameObject firstBuilding = null;
 		for (int k = 0; k < 4; k++)
 		{
-			GameObject b = Obj("building_" + ((i * 4 + k) % 14 + 1).ToString("00"), t, k % 2 == 0 ? -175 : 175, 0, len * (k < 2 ? 0.12f : 0.55f));
+			GameObject b = Obj("building_" + ((i * 4 + k) % 14 + 1).ToString("00"), t, k % 2 == 0 ? -255 : 255, 0, len * (0.5f - 0.2f * (k % 2) + 0.2f * (k / 2)));
 			b.AddComponent<CmpBuilding>().humansInside = (CmpBuilding.e_typeInside)((i + k) % 4);
 			float h = 150 + 25 * ((i + k) % 4);
 			Box("normal", b.transform, 110, h, 110);
@@ -240,7 +242,7 @@ public static partial class Scenes
 			if (firstBuilding == null) firstBuilding = b;
 		}
 		for (int k = 0; k < 4; k++)
-			Node(t, "node_car" + k, CmpNode.e_type.car, k % 2 == 0 ? -210 : 210, len * (k < 2 ? 0.33f : 0.8f));
+			Node(t, "node_car" + k, CmpNode.e_type.car, k % 2 == 0 ? -210 : 210, k < 2 ? 0 : len);
 		for (int k = 0; k < 6; k++)
 			Node(t, "node_human" + k, CmpNode.e_type.human, k % 2 == 0 ? -70 : 70, len * (0.1f + 0.4f * (k / 2)));
 		if (i % 3 == 0)

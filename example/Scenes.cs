@@ -11,6 +11,8 @@ public static partial class Scenes
 	{
 		Host.RegisterScene(0, BuildMenu);
 		Host.RegisterScene(1, BuildGame);
+		// The project's physics settings: a car is 80 units long, about 20 units to a metre.
+		Physics.gravity = new Vector3(0, -196.2f, 0);
 		UIToolkit.imageSizes["titleBkgArt_1.png"] = new Vector2(640, 960);
 		UIToolkit.imageSizes["missionBkg_1.png"] = new Vector2(640, 960);
 		UIToolkit.imageSizes["uiLoading.png"] = new Vector2(640, 960);

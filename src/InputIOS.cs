@@ -17,6 +17,8 @@ public class InputIOS : MonoBehaviour
 
 	public static InputIOSFingers cache = null;
 	private static Vector2 cachedMousePos = new Vector2(0f,0f);
+	// The registered object the slot 0 touch began inside, kept until the finger lifts.
+	private static GameObject touchObject = null;
 
 	public static InputIOSFingers GetInputState() {
     InputIOSFingers state = new InputIOSFingers();
@@ -107,6 +109,7 @@ public class InputIOS : MonoBehaviour
 			}
 		
 			// triggering for obj clicks
+			touchObject = null;
 			for(int i=0; i<m_fnCallsGameObjectClick.Count; i++) {
 				
 				GameObject gObj = (GameObject)((ArrayList)m_fnCallsGameObjectClick[i])[0];
@@ -123,6 +126,7 @@ public class InputIOS : MonoBehaviour
 				}
 			
 				if(isTouchInside) {
+					touchObject = gObj;
 					fnCallGameObj(state);				
 				}
 
@@ -144,6 +148,7 @@ public class InputIOS : MonoBehaviour
 					fnCallRelease(state);
 				}
 
+				state.gameObject = touchObject;
 				if(state.gameObject != null) {
 					for (int i=0; i<m_fnCallsGameObjectRelease.Count; i++) {
 						fnDelegateMouseEvent fnCallGameObjRelease = (fnDelegateMouseEvent)m_fnCallsGameObjectRelease[i];

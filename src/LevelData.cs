@@ -183,7 +183,7 @@ public class LevelData {
             // Fixed entries bypass the in-use and stop-tile filters.
             _t = (CmpTileSet) a_tilesAll[a_tilesInitialSeq[seedStep]];
         } else if (_avaiable.Count > 0) {
-            _t = (CmpTileSet) _avaiable[seed.Next(0, _avaiable.Count - 1)];
+            _t = (CmpTileSet) _avaiable[seed.Next(0, _avaiable.Count)];
         }
 
         //MARK COUNTER

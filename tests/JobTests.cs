@@ -1,5 +1,6 @@
 // One test per job of the design: each plays the job through the scenes and touches a user gives.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -325,11 +326,13 @@ public class JobTests
 	}
 
 	[Fact]
-	public void InputIOSReportsClickAndRelease()
+	public void InputIOSReportsClicksAndReleasesOnTheScreenAndOnObjects()
 	{
 		int clicks = 0, releases = 0;
 		Vector2 at = new Vector2(0, 0);
 		InputIOS.fnDelegateMouseEvent click = s => { clicks++; at = s.pos; }, release = s => releases++;
+		List<GameObject> objectEvents = new List<GameObject>();
+		InputIOS.fnDelegateMouseEvent objectRelease = s => objectEvents.Add(s.gameObject);
 		InputIOS.registerEventClick(click);
 		InputIOS.registerEventRelease(release);
 		try
@@ -342,11 +345,25 @@ public class JobTests
 			Play.Run("up 0\nwait 0.2");
 			Assert.Equal(1, clicks);
 			Assert.Equal(1, releases);
+			// A box button in front of a main camera: its click and release come only from taps on it.
+			new GameObject("Main Camera").AddComponent<Camera>();
+			GameObject button = new GameObject("button");
+			button.AddComponent<BoxCollider>().size = new Vector3(40, 40, 40);
+			button.transform.position = Camera.main.ScreenPointToRay(new Vector3(100, 200, 0)).GetPoint(300);
+			InputIOS.registerEventGameObjectClick(button, s => objectEvents.Add(s.gameObject));
+			InputIOS.registerEventGameObjectRelease(objectRelease);
+			Play.Tap(100, 200);
+			Assert.Equal(new[] { button, button }, objectEvents);
+			Play.Tap(400, 700);
+			Assert.Equal(2, objectEvents.Count);
+			Assert.Equal(3, releases);
 		}
 		finally
 		{
 			InputIOS.removeEvent(click);
 			InputIOS.removeEvent(release);
+			InputIOS.removeEvent(objectRelease);
+			InputIOS.m_fnCallsGameObjectClick.Clear();
 		}
 	}
 }

@@ -54,6 +54,7 @@ public class RuleTests
 		Assert.Same(lib[0], d.getNextTileSeeded(use));
 		CmpTileSet last = lib[0];
 		int stops = 0;
+		HashSet<CmpTileSet> picked = new HashSet<CmpTileSet>();
 		use.Clear();
 		for (int i = 0; i < 300; i++)
 		{
@@ -62,11 +63,14 @@ public class RuleTests
 			Assert.DoesNotContain(t, use.Cast<CmpTileSet>());
 			Assert.False(t.isStopTile && last.isStopTile, "two stop tiles in a row at pick " + i);
 			if (t.isStopTile) stops++;
+			picked.Add(t);
 			use.Add(t);
 			if (use.Count > 2) use.RemoveAt(0);
 			last = t;
 		}
 		Assert.InRange(stops, 30, 150);
+		// Every seedable tile comes up, the last one too.
+		Assert.Contains(seedable[seedable.Count - 1], picked);
 	}
 
 	[Fact]
@@ -164,6 +168,21 @@ public class RuleTests
 		Score(ScoringControl.e_type.humanCop);
 		Assert.False(Level.gameOverData.success);
 		Assert.Equal(0, PlayerPrefs.GetInt("levelLeave", -1));
+	}
+
+	[Fact]
+	public void TrafficLeavesTheBuildingsAloneAndDropsLandWithinSeconds()
+	{
+		Game(1);
+		BulletGenerator.EXIT(); // the street's own fire would end an idle run
+		// A dropped surprise is down on the street, or on a car there, within seconds.
+		CmpSurprise.init(new Vector3(0, 160, MasterControl.playerPos.z + 100));
+		Play.Run("wait 3");
+		Assert.InRange(GameObject.Find("Surprise").transform.position.y, 0, 60);
+		// With no foot down the traffic damages no building and scores nothing.
+		Play.Run("wait 12");
+		Assert.DoesNotContain(Host.objects, g => g.GetComponent<CmpBuilding>() != null && g.GetComponent<CmpBuilding>().modelStateId != 0);
+		Assert.Equal(0, Points);
 	}
 
 	[Fact]

@@ -19,7 +19,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0); // the project's physics settings may set it
         const float skin = 0.05f; // shapes this close count as touching (resting contact)
         // Current contacts; the value tells whether the pair began as a trigger pair.
         static Dictionary<(Collider, Collider), bool> pairs = new Dictionary<(Collider, Collider), bool>();
