@@ -666,7 +666,7 @@ public class CmpVehicle: MonoBehaviour
         m_pathIndex = -1;
         if (feet.switchMode == CmpFeet.e_switchModes.stomp)
         {
-          // In stick mode only regular, mini and cop vehicles are crushed: flattened, emptied of
+          // In stomp mode only regular, mini and cop vehicles are crushed: flattened, emptied of
           // energy and destroyed at once. initPath restores the scale.
           if (type == e_type.regular || type == e_type.mini || type == e_type.cop)
           {
