@@ -221,13 +221,14 @@ public static partial class Scenes
 	}
 
 	// A street tile: the origin is its near edge, "roads" gives its length; buildings, car and human
-	// nodes on both sides; some tiles also have a crowd, static nodes, a stop or props. Car nodes stand
+	// nodes on both sides; some tiles also have a crowd, static nodes, a stop or props. It waits out of
+	// the way until LevelGenerator places it on the street. Car nodes stand
 	// at the cross streets on the tile's edges; the buildings stand beside the road, mid-tile, clear of the
 	// traffic crossing there.
 	static void Tile(Transform tiles, string name, int i, GameObject heliGun, GameObject heliRocket, GameObject train, GameObject barrier)
 	{
 		float len = 640 + i % 4 * 128;
-		CmpTileSet tile = Add<CmpTileSet>(name, tiles);
+		CmpTileSet tile = Add<CmpTileSet>(name, tiles, 0, 0, -3000);
 		tile.isTSection = name == "tile_15";
 		Transform t = tile.transform;
 		Box("roads", t, 470, 1, len, 0, -1, len / 2);
