@@ -103,9 +103,9 @@ public class AniReporter : MonoBehaviour
 	
 	string getClip()
 	{
-		// The int version of Random.Range leaves out the upper bound, so the last entry in clips
-		// is never chosen.
-		int rnd = Random.Range(0,clips.Count-1);
+		// The int version of Random.Range leaves out the upper bound, so every entry in clips
+		// can be chosen.
+		int rnd = Random.Range(0,clips.Count);
 		return clips[rnd];
 	}
 	

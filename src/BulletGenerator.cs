@@ -207,6 +207,7 @@ public class BulletGenerator : MonoBehaviour
 								GuiGame.showBulletHit(pos.x, j==0);
 								
 								removeBullet(j,b);
+								i--;
 								if(j != 0)
 									MasterControl.doShakeCamera(0.7f);
 							}
@@ -215,13 +216,14 @@ public class BulletGenerator : MonoBehaviour
 								// Bullets that drift outside the ±140 band are recycled without a
 								// hit.
 								removeBullet(j,b);
+								i--;
 							}
 							else
 							{
 								// Heading is read back from the euler angles set in shoot, with
 								// the sign flipped again.
 								float ay = t.eulerAngles.y *-1f * Mathf.Deg2Rad;
-								float d = b.speed*Time.deltaTime;
+								float d = b.speed*TIME;
 								pos.x += d * Mathf.Cos(ay);
 								pos.z += d * Mathf.Sin(ay);
 								
@@ -300,6 +302,8 @@ public class BulletGenerator : MonoBehaviour
 			// included. A plane can therefore disappear before its own timer runs out.
 			instance.StartCoroutine(instance.ieCleanUpMuzzles());
 		}
+		else if(muzzle != null)
+			instance.fnMuzzleDispose(muzzle);
 	}
 	
 	public static void scratch(Vector3 pos)

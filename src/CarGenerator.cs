@@ -171,9 +171,8 @@ public class CarGenerator : MonoBehaviour
 						}
 						else
 						{
-							// failed to find path
-							m_carsUse.Remove(car);
-							m_carsFree.Add(car);
+							// failed to find path: the car goes back and the tile's count comes down
+							removeCar(car, tileSet);
 						}
 					}
 				}

@@ -28,13 +28,12 @@ public class CmpCrowd : MonoBehaviour {
 		float distWidth = width / (amountPeople+1f);
 		float distHeight = height / (amountPeople+1f);
 
-		// width/height is integer division, so 64/40 gives 1 and this branch needs a ratio of at
-		// least 2; height 0 throws.
-		if (width/height > 1.5f) {
+		// The ratio is taken in floats, so 64/40 gives 1.6 and lines the crowd up.
+		if ((float)width/height > 1.5f) {
 			pos.x = xx - width/2f + (nr+1f) * distWidth;
 			// Int Random.Range excludes the upper bound, so the offset is in [-h/2, h/2-1].
 			pos.z = zz + Random.Range((-height)/2, height/2);
-		} else if (height/width > 1.5f) {
+		} else if ((float)height/width > 1.5f) {
 			pos.z = zz - height/2f + (nr+1f) * distHeight;
 			pos.x = xx + Random.Range((-width)/2, width/2);
 		} else {

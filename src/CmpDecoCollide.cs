@@ -97,10 +97,9 @@ public class CmpDecoCollide : MonoBehaviour {
 
 		int modelStatesCount = 1;
 		if (m_modelStatesMulti) modelStatesCount = 2;
-		// Activation only enables the root; models are switched back on by setState, as init does
-		// after setActive(true)? No—init calls setState first, so models are enabled before the
-		// root is.
-		if (!state) {
+		// Activation enables the root; the models of a multi-state prop are switched back on by
+		// setState, which init calls first, and a single model is switched back on here.
+		if (!state || !m_modelStatesMulti) {
 			for (int i=0; i<modelStatesCount; i++) {
 				GameObject o = m_modelStates[i];
 				o.GetComponent<Renderer>().enabled = state;

@@ -245,6 +245,7 @@ public class CmpHuman : MonoBehaviour {
 		
 		isKilled = false;
 		screamed = false;
+		m_isFleeing = false;
 		
 		m_walkStartTime = Time.time;
 		m_sprDeath.hidden = true;
@@ -410,7 +411,7 @@ public class CmpHuman : MonoBehaviour {
 									}
 									pos = transform.position;
 									deltaX = MasterControl.playerPos.x-pos.x;
-									deltaY = MasterControl.playerPos.y-pos.y;
+									deltaY = MasterControl.playerPos.z-pos.z;
 
 									float losAngle = Mathf.Atan2(deltaY,deltaX);
 
@@ -457,7 +458,7 @@ public class CmpHuman : MonoBehaviour {
 									m_isShooting = true;
 									
 									
-									StartCoroutine(e_coverShooting());
+									StartCoroutine("e_coverShooting");
 								} 
 							} else
 							{

@@ -208,14 +208,16 @@ public class CmpTileSet : MonoBehaviour
 
                 foreach (CmpBuilding tmp in m_cmpBuildings)
                 {
-                    foreach (Transform child in tmp.transform)
+                    for (int i = 0; i < tmp.transform.childCount; i++)
                     {
+                        Transform child = tmp.transform.GetChild(i);
                         // Destroyed-state models are switched on and moved under the merge root so
-                        // that Combine bakes them in.
+                        // that Combine bakes them in; a moved child leaves its index to the next.
                         if (child.name.IndexOf("destroyed") != -1)
                         {
                             child.renderer.enabled = true;
                             child.parent = meshFilterParent;
+                            i--;
                         }
                     }
                 }
@@ -232,10 +234,12 @@ public class CmpTileSet : MonoBehaviour
                         Transform child = t.GetChild(i);
 
                         // Only children named with _0 survive into the merged mesh. The rest are
-                        // destroyed along with their holder.
+                        // destroyed along with their holder. A moved child leaves its index to the
+                        // next one.
                         if (child.name.IndexOf("_0") != -1)
                         {
                             child.parent = meshFilterParent;
+                            i--;
                         }
                         else
                         {

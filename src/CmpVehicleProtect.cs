@@ -101,6 +101,7 @@ public class CmpVehicleProtect: MonoBehaviour
     {
       m_killed = true;
       m_meshStates[0].renderer.enabled = false;
+      if (m_meshStates[1] != null)
       m_meshStates[1].renderer.enabled = true;
 		FxGenerator.explode(transform.position, CmpExplode.e_type.fireball);
 			

@@ -157,7 +157,7 @@ public class FingerFxGenerator : MonoBehaviour
 		Transform t2 = (Transform)instance.m_stampsUse[r2];
 		instance.m_stampsTime[t2.name] = Time.time;
 		instance.m_stampsUse.Remove(t2);
-		instance.m_stampsFree.Add(t2);
+		instance.m_stampsUse.Add(t2);
 		return t2;
 	}
 	

@@ -51,9 +51,10 @@ public class GuiGameOver : MonoBehaviour
 		GuiTools.setTL_pos(m_btnTitle, 14, 908);
 		m_btnTitle.onTouchUpInside += onTouchUpInsideBtnTitle;
 		
-		// Like the mission screen, the text is laid out at half size and scaled back up on HD.
+		// Like the mission screen, the text is laid out at half size and scaled back up on HD, or
+		// when the toolkit's parent has no size fix.
 		CmpFixUiToolkitSize uiFix = uiToolkit.transform.parent.gameObject.GetComponent<CmpFixUiToolkitSize>();
-		transform.localScale = Vector3.one * (uiFix.isHD ? 2f : 1f);
+		transform.localScale = Vector3.one * (uiFix == null || uiFix.isHD ? 2f : 1f);
 		
 		UiVisibileSet(false);
 	}

@@ -132,7 +132,7 @@ public class GuiMission : MonoBehaviour
 		else
 			slidesScale = 2f;
 		
-		transform.localScale = Vector3.one * (UiFix.isHD ? 2f : 1f);
+		transform.localScale = Vector3.one * slidesScale;
 		Camera tmpCam = uiToolkit.transform.parent.gameObject.GetComponentInChildren<Camera>();
 		if(tmpCam!= null)
 			tmpCam.farClipPlane = 510;
@@ -772,7 +772,7 @@ public class GuiMission : MonoBehaviour
 	private void UiVisibileSet(bool state)
 	{
 		txtRenderScore.visible = state;
-		txtRender.visible = false;
+		txtRender.visible = state;
 		aniReporter.setVisible(state);
 		
 		m_btnMute.hidden = !state;

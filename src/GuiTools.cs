@@ -90,7 +90,8 @@ public class GuiTools
 		get
 		{
 			// The lookup is cached only after it succeeds. Until then it searches on every call.
-			if(_ui == null) _ui = GameObject.Find("UIToolkit").GetComponent<UI>();
+			GameObject root = _ui == null ? GameObject.Find("UIToolkit") : null;
+			if(root != null) _ui = root.GetComponent<UI>();
 			if(_ui != null)
 			{
 				if(_ui.isHD) return 1;

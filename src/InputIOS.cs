@@ -113,13 +113,15 @@ public class InputIOS : MonoBehaviour
 			for(int i=0; i<m_fnCallsGameObjectClick.Count; i++) {
 				
 				GameObject gObj = (GameObject)((ArrayList)m_fnCallsGameObjectClick[i])[0];
+				// A destroyed object's pair is dropped, so the next pair takes its index.
+				if(gObj == null) { m_fnCallsGameObjectClick.RemoveAt(i--); continue; }
 				fnDelegateMouseEvent fnCallGameObj = (fnDelegateMouseEvent)((ArrayList)m_fnCallsGameObjectClick[i])[1];
 				
 				state.gameObject = gObj;
 
 				bool isTouchInside = false;
 				RaycastHit hit;
-				Ray fingerRay = Camera.current.ScreenPointToRay(fing.pos);
+				Ray fingerRay = Camera.main.ScreenPointToRay(fing.pos);
 				// Only objects with a BoxCollider can be hit, within 10000 units along the ray.
 				if(gObj.GetComponent("BoxCollider") != null) {
 					isTouchInside = ((BoxCollider)gObj.GetComponent("BoxCollider")).Raycast(fingerRay, out hit, 10000);

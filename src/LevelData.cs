@@ -136,6 +136,7 @@ public class LevelData {
     public void init() {
         // Resetting with the same seedVal replays the same random choices.
         seedStep = 0;
+        m_StopTileLastCount = 0;
         //RESET SEED
         seed = new System.Random(seedVal);
     }

@@ -99,7 +99,8 @@ public class LevelParser : MonoBehaviour {
 				GameObject carShadow = null;
 				for (i=0; i<protectVehicle.childCount; i++) {
 					// Non-shadow children are copied; the shadow child itself is moved (not
-					// copied) under the new PROTECT object, so it leaves the template car.
+					// copied) under the new PROTECT object, so it leaves the template car and
+					// the next child takes its index.
 					if (protectVehicle.GetChild(i).name.IndexOf("shadow_") == -1) {
 						GameObject copyChild = (GameObject) Instantiate(protectVehicle.GetChild(i).gameObject);
 						copyChild.transform.parent = protectCar.transform;
@@ -107,6 +108,7 @@ public class LevelParser : MonoBehaviour {
 					if (protectVehicle.GetChild(i).name.IndexOf("shadow_") == 0) {
 						carShadow = protectVehicle.GetChild(i).gameObject;
 						carShadow.transform.parent = protectCar.transform;
+						i--;
 					}
 				}
 

@@ -365,8 +365,8 @@ public class MasterControl : MonoBehaviour
             InitGameOver.trigger("distance");
         }
 
-        // Health drains 1 per second.
-        MasterControl.instance.health = Mathf.Min(100f, MasterControl.instance.health-1f * Time.deltaTime);
+        // Health drains 1 per second, down to 0.
+        MasterControl.instance.health = Mathf.Max(0, Mathf.Min(100f, MasterControl.instance.health-1f * Time.deltaTime));
         GuiGame.instance.setEnergy(MasterControl.instance.health / 100f);
 
         if (Time.time > m_moveOnTimeStamp + m_moveOnTimeInterval)

@@ -535,6 +535,8 @@ public class ScoringControl : MonoBehaviour {
 		}
 		else
 		{
+			// A combo whose window closed this frame is paid before the new chain starts.
+			instance.Update();
 			m_checkMultiplierScores=new List<int>();
 			m_checkMultiplierPos=new List<Vector3>();
 		}

@@ -44,9 +44,8 @@ public class SfxVoiceSet {
 				//no repeat last clip
 				List<int> sfxIdsT = new List<int>();
 				for(int i = 0; i < sfxIds.Count; i++){
-					// Excludes the last clip; a set with one clip has nothing left on its second
-					// play, and indexing the empty list throws.
-					if(i != playedLast){
+					// Excludes the last clip, unless the set has only that one.
+					if(i != playedLast || sfxIds.Count == 1){
 						sfxIdsT.Add(i);
 					}
 				}

@@ -43,8 +43,8 @@ public class TextRendererDataTextInstance
 			quads = a_quadsRender.Count;
 			
 			// Width runs from the first glyph's left edge to the last glyph's right edge, assuming
-			// the glyphs are in left-to-right order.
-			width = a_quadsRender[quads-1].x + a_quadsRender[quads-1].width - a_quadsRender[0].x;
+			// the glyphs are in left-to-right order; with no glyph on the sheet it is 0.
+			width = quads > 0 ? a_quadsRender[quads-1].x + a_quadsRender[quads-1].width - a_quadsRender[0].x : 0;
 		}
 	}
 }

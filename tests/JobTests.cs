@@ -12,7 +12,7 @@ public class JobTests
 	static string Screen() { return Play.Run("screen"); }
 
 	// Taps the middle of the visible part of a sprite printed by `screen`.
-	static string TapSprite(string screen, string image)
+	internal static string TapSprite(string screen, string image)
 	{
 		Match m = Regex.Match(screen, "^sprite " + image + " (\\S+) (\\S+) (\\S+) (\\S+)$", RegexOptions.Multiline);
 		Assert.True(m.Success, image + " not on screen:\n" + screen);
@@ -357,6 +357,12 @@ public class JobTests
 			Play.Tap(400, 700);
 			Assert.Equal(2, objectEvents.Count);
 			Assert.Equal(3, releases);
+			// A destroyed button calls nothing and its registration is dropped at the next touch.
+			UnityEngine.Object.Destroy(button);
+			Play.Run("wait 0.1");
+			Play.Tap(100, 200);
+			Assert.Equal(2, objectEvents.Count);
+			Assert.Empty(InputIOS.m_fnCallsGameObjectClick);
 		}
 		finally
 		{

@@ -171,7 +171,7 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void TrafficLeavesTheBuildingsAloneAndDropsLandWithinSeconds()
+	public void TrafficKeepsItsTileCountsLeavesTheBuildingsAloneAndDropsLandWithinSeconds()
 	{
 		Game(1);
 		BulletGenerator.EXIT(); // the street's own fire would end an idle run
@@ -179,8 +179,15 @@ public class RuleTests
 		CmpSurprise.init(new Vector3(0, 160, MasterControl.playerPos.z + 100));
 		Play.Run("wait 3");
 		Assert.InRange(GameObject.Find("Surprise").transform.position.y, 0, 60);
-		// With no foot down the traffic damages no building and scores nothing.
-		Play.Run("wait 12");
+		// With no foot down the traffic damages no building and scores nothing. A tile counts only the
+		// cars that drive on it: a car that found no path gives its slot back.
+		for (int i = 0; i < 24; i++)
+		{
+			Play.Run("wait 0.5");
+			foreach (CmpTileSet t in Host.objects.Select(g => g.GetComponent<CmpTileSet>()).Where(t => t != null && t.gameObject.active))
+				Assert.True(t.num_cars + t.num_carsCop + t.num_tanks + t.num_carsMilitary + t.num_trucks
+					<= CarGenerator.instance.m_carsUse.Cast<CmpVehicle>().Count(v => v.tileId == t), t.name + " counts cars it has not got");
+		}
 		Assert.DoesNotContain(Host.objects, g => g.GetComponent<CmpBuilding>() != null && g.GetComponent<CmpBuilding>().modelStateId != 0);
 		Assert.Equal(0, Points);
 	}
@@ -408,5 +415,135 @@ public class RuleTests
 		Play.Run("wait 3");
 		Assert.True(heli.isDestoyed);
 		Assert.Equal(1, hits(ScoringControl.e_type.helicopter));
+	}
+
+	static Transform Copy(Transform t, string name, Transform parent)
+	{
+		GameObject g = (GameObject)UnityEngine.Object.Instantiate(t.gameObject);
+		g.name = name;
+		g.transform.parent = parent;
+		return g.transform;
+	}
+
+	[Fact]
+	public void AKilledCopStopsShootingFromCoverAndARecycledCivilianFleesAgain()
+	{
+		Game(0);
+		HumanGenerator.EXIT(); // only the humans of this test move, on the sidewalk, with the traffic stopped
+		CarGenerator.EXIT();
+		CmpTileSet tile = Level.level.getTileLib()[0];
+		Func<CmpHuman.e_type, CmpHuman> pick = type => Host.objects.Select(g => g.GetComponent<CmpHuman>()).Where(h => h != null).OrderBy(h => h.gameObject.active).First(h => h.type == type);
+		// A cop at the end of its path shoots from cover; killed, its gun is not heard again.
+		CmpHuman cop = pick(CmpHuman.e_type.cop);
+		float z = MasterControl.playerPos.z + 150;
+		cop.spawnNewLife();
+		cop.initWalking(tile, new[] { new Vector2(120, z), new Vector2(120, z + 5) }, false);
+		cop.update();
+		Assert.Matches("playing .*gunPolice", Play.Run("wait 1.5\nscreen"));
+		cop.doKill();
+		Assert.True(cop.isKilled);
+		Assert.DoesNotContain("gunEmpty", Play.Run(string.Concat(Enumerable.Repeat("wait 0.2\nscreen\n", 10))));
+		// A civilian standing in a crowd runs from a stomp beside it until it is off the street; put
+		// back into a crowd, it runs again.
+		CmpHuman civilian = pick(CmpHuman.e_type.civilian);
+		for (int life = 0; life < 2; life++)
+		{
+			civilian.spawnNewLife();
+			civilian.initStanding(tile, 0);
+			civilian.transform.position = new Vector3(120, Constants.z_char_body, z);
+			civilian.doFlee(new Vector3(70, 0, z));
+			for (int i = 0; i < 150 && civilian.gameObject.active; i++)
+			{
+				Play.Run("wait 0.034");
+				civilian.update();
+			}
+			Assert.False(civilian.gameObject.active, "the civilian did not flee in life " + life);
+		}
+	}
+
+	[Fact]
+	public void AnEscortIsCopiedWholeAndItsLossEndsTheRun()
+	{
+		Play.Start(1);
+		new GameObject("Level").AddComponent<Level>();
+		Level.levels[0].setProtect(ScoringControl.e_type.carPizza, 1f);
+		// A pizza car template with no wreck, its shadow before its model.
+		Transform taxi = Host.objects.First(g => g.name == "car_01").transform, pizza = new GameObject("car_20").transform;
+		pizza.parent = taxi.parent;
+		Copy(taxi.FindChild("shadow_car_01"), "shadow_car_20", pizza);
+		Copy(taxi.FindChild("normal"), "normal", pizza);
+		string o = Play.Run("wait 1");
+		CmpVehicleProtect escort = GameObject.Find("PROTECT").GetComponent<CmpVehicleProtect>();
+		Assert.Equal(new[] { "normal(Clone)", "shadow_car_20" }, escort.transform.Cast<Transform>().Select(t => t.name).OrderBy(n => n));
+		o += Out(() => escort.fnDestroyCar());
+		Assert.Contains("GAME OVER: \"protect\"", o);
+	}
+
+	[Fact]
+	public void AMergedTileKeepsEveryWreckAndEveryKeptPropPiece()
+	{
+		Play.Start(1);
+		PlayerPrefs.SetInt("levelLoad", 1);
+		CmpTileSet tile = Host.objects.Single(g => g.name == "tile_30").GetComponent<CmpTileSet>();
+		Transform merge = tile.GetComponentInChildren<MergeChildren2Mesh>().transform;
+		Transform building = tile.GetComponentInChildren<CmpBuilding>().transform, prop = merge.FindChild("decoCollide_hydrant");
+		// Two wrecks side by side under a building; a prop whose two pieces are both kept.
+		for (int i = 0; i < 2; i++) Copy(building.FindChild("damaged"), "destroyed" + i, building);
+		prop.FindChild("hydrant_1").name = "lamp_0";
+		Play.Run("wait 1");
+		foreach (string piece in new[] { "destroyed0", "destroyed1", "hydrant_0", "lamp_0" })
+			Assert.True(merge.FindChild(piece) != null, piece + " is not in the merged mesh");
+	}
+
+	[Fact]
+	public void BulletsFlyAsFastInGameTimeAtAnyFrameRate()
+	{
+		Game(0);
+		Func<string, float> flight = wait =>
+		{
+			Vector3 a = new Vector3(0, 400, MasterControl.playerPos.z + 900);
+			BulletGenerator.shoot(a, new Vector3(0, 400, MasterControl.playerPos.z - 220), 1);
+			Transform b = Host.objects.Single(g => g.GetComponent<CmpBullet>() != null && (g.transform.position - a).magnitude < 0.01f).transform;
+			Play.Run(wait);
+			return a.z - b.position.z;
+		};
+		float normal = flight("wait 0.5");
+		// Half the time scale: twice the frames in the same game time, as at 60 frames a second.
+		Time.timeScale = 0.5f;
+		Assert.InRange(flight("wait 1"), normal * 0.9f, normal * 1.1f);
+	}
+
+	[Fact]
+	public void BriefingRunsWithoutAUiSizeFixAndWithANewsSetOfOneLine()
+	{
+		Play.Start(0);
+		PlayerPrefs.SetInt("firstPlay", 0);
+		// A UI root with no size fix, and a news voice set of one line.
+		GameObject.Find("UIToolkit").name = "UIRootWithSizeFix";
+		GameObject root = new GameObject("UIToolkit");
+		root.AddComponent<UI>();
+		foreach (string kit in new[] { "main", "top" }) Host.objects.First(g => g.name == kit).transform.parent = root.transform;
+		Transform news = GameObject.Find("News").transform;
+		while (news.childCount > 1) news.GetChild(1).parent = null;
+		JobTests.TapSprite(Play.Run("wait 3\nscreen"), "titleStart_1");
+		string brief = Play.Run("wait 1.5\nscreen");
+		Assert.Contains("text \"HOW MUCH CAN YOU DESTROY\"", brief);
+		// The one line is heard again once its gap has passed.
+		int heard = 0;
+		bool on = false;
+		for (int i = 0; i < 30; i++)
+		{
+			bool now = Play.Run("wait 0.5\nscreen").Contains("News_01");
+			if (now && !on) heard++;
+			on = now;
+		}
+		Assert.True(heard >= 2, "the news line was heard " + heard + " times");
+		// A text with no glyph on the sheet lays out as nothing.
+		TextRendererData data = new TextRendererData();
+		data.addAbs("A", 0, 0, 10, 10);
+		Assert.Equal(0, data.txtList[data.render("~", Vector2.zero)].quads);
+		// With no UI root at all, layout falls back to full size.
+		Host.Reset();
+		Assert.Equal(new Vector3(10, -20, 1), GuiTools.getTL_pos(10, 20));
 	}
 }

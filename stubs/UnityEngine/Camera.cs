@@ -26,9 +26,6 @@ namespace UnityEngine
 
         public static Camera mainCamera { get { return main; } }
 
-        // Only one camera views the game world, so the current one is the main one.
-        public static Camera current { get { return main; } }
-
         // A ray from the camera through viewport point (x, y) in 0..1 from the bottom-left; the camera looks along +z.
         public Ray ViewportPointToRay(Vector3 position)
         {
