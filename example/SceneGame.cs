@@ -222,9 +222,8 @@ public static partial class Scenes
 
 	// A street tile: the origin is its near edge, "roads" gives its length; buildings, car and human
 	// nodes on both sides; some tiles also have a crowd, static nodes, a stop or props. It waits out of
-	// the way until LevelGenerator places it on the street. Car nodes stand
-	// at the cross streets on the tile's edges; the buildings stand beside the road, mid-tile, clear of the
-	// traffic crossing there.
+	// the way until LevelGenerator places it on the street. Car nodes stand at the cross streets on the
+	// tile's edges; the buildings stand beside the road, mid-tile, clear of the traffic crossing there.
 	static void Tile(Transform tiles, string name, int i, GameObject heliGun, GameObject heliRocket, GameObject train, GameObject barrier)
 	{
 		float len = 640 + i % 4 * 128;

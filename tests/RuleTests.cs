@@ -275,11 +275,7 @@ public class RuleTests
 	{
 		Play.Start(0);
 		PlayerPrefs.SetInt("score_1", 123456);
-		string title = Play.Run("wait 3\nscreen");
-		Match b = Regex.Match(title, "^sprite titleStart_1 (\\S+) (\\S+) (\\S+) (\\S+)$", RegexOptions.Multiline);
-		Assert.True(b.Success, title);
-		float[] v = Enumerable.Range(1, 4).Select(i => float.Parse(b.Groups[i].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-		Play.Tap(v[0] + v[2] / 2, 960 - v[1] - v[3] / 2);
+		JobTests.TapSprite(Play.Run("wait 3\nscreen"), "titleStart_1");
 		string brief = Play.Run("wait 1.5\nscreen");
 		Assert.Contains("text \"HOW TO PLAY\"", brief);
 		Assert.Contains("text \"$ 123,456\"", brief);
