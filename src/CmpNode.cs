@@ -31,7 +31,7 @@ public class CmpNode : MonoBehaviour
 	{
 		if (!Application.isPlaying)
 		{
-			if ((int)type == (int)e_type.car)
+			if (type == e_type.car)
 			{
 				Gizmos.color = Color.green;
 			}

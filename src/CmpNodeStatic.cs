@@ -18,7 +18,7 @@ public class CmpNodeStatic : MonoBehaviour
 	public void initOnce() 
 	{
 		// Only heli, police barrier and train get an instance; other types keep m_gObj0 null.
-		if ((int)type == (int)e_type.heli)
+		if (type == e_type.heli)
 		{
 			m_gObj0 = (GameObject)Instantiate(sourcePrefab, transform.position, Quaternion.identity);
 			m_gObj0.transform.parent = transform;
@@ -40,7 +40,7 @@ public class CmpNodeStatic : MonoBehaviour
 		// For heli and train, initOnce must have run first, or m_gObj0 is null below.
 		fnSetActive(true);
 		
-		if ((int)type == (int)e_type.heli)
+		if (type == e_type.heli)
 		{
 			m_gObj0.gameObject.GetComponent<CmpHelicopter>().init(tileId);
 		}
@@ -54,7 +54,7 @@ public class CmpNodeStatic : MonoBehaviour
 	{
 		fnSetActive(false);
 		
-		if ((int)type == (int)e_type.heli)
+		if (type == e_type.heli)
 		{
 			m_gObj0.gameObject.GetComponent<CmpHelicopter>().clear();
 		}
@@ -104,7 +104,7 @@ public class CmpNodeStatic : MonoBehaviour
 				sizeB = 40;
 				Gizmos.DrawWireCube(transform.position, new Vector3(size, 0.01f, sizeB));
 			}
-			else if ((int)type == (int)e_type.heli)
+			else if (type == e_type.heli)
 			{
 				float r = 48;
 				float px = 0.0f; 
@@ -114,7 +114,7 @@ public class CmpNodeStatic : MonoBehaviour
 				// 12-sided ring of radius 48.
 				for (int k = 0; k <= poly; ++k)
 				{
-					float a = ((float)360.0f/(float)poly) * k * Mathf.Deg2Rad;
+					float a = (360.0f/poly) * k * Mathf.Deg2Rad;
 					float x = transform.position.x + r * Mathf.Cos(a);
 					float y = transform.position.z + r * Mathf.Sin(a);
 					

@@ -11,8 +11,8 @@ public class CmpStopDestroy : MonoBehaviour
 	{ 	
 		foreach (GameObject gObj in targets)
 		{
-			// Each target is tracked against this marker's z; clear must run with the same list to
-			// remove them.
+			// Each target is tracked by its own z (the marker's z is unused); clear must run with
+			// the same list to remove them.
 			StopControl.TrackAdd(gObj.transform, transform.position.z);
 		}	
 	}
@@ -43,7 +43,7 @@ public class CmpStopDestroy : MonoBehaviour
 			// The inclusive bound closes the 16-sided ring of radius 160.
 			for (k = 0; k <= poly; ++k)
 			{
-				float a = ((float)360.0f/(float)poly) * k * Mathf.Deg2Rad;
+				float a = (360.0f/poly) * k * Mathf.Deg2Rad;
 				float x = transform.position.x + r * Mathf.Cos(a);
 				float y = transform.position.z + r * Mathf.Sin(a);
 				

@@ -96,9 +96,8 @@ public class CmpTileSet : MonoBehaviour
             isInitedOnce = true;
 
             // Center
-            Transform tileChild = transform;
             float fixCenterX = 0;
-            tileChild.transform.position = new Vector3(fixCenterX, transform.position.y, transform.position.z);
+            transform.position = new Vector3(fixCenterX, transform.position.y, transform.position.z);
 
             // Set bounds
             Bounds b = new Bounds();
@@ -626,8 +625,8 @@ public class CmpTileSet : MonoBehaviour
         for (i = 0; i < l.Count; i++)
         {
             CmpVehicle v = (CmpVehicle)l[i];
-            float xdist = (float)v.transform.position.x - (float)pos.x;
-            float ydist = (float)v.transform.position.z - (float)pos.y;
+            float xdist = v.transform.position.x - pos.x;
+            float ydist = v.transform.position.z - pos.y;
 
             // Distance is measured on the XZ plane. A spot counts as free only if no vehicle in
             // use is within 90 units.
@@ -648,8 +647,8 @@ public class CmpTileSet : MonoBehaviour
         Vector2[] pts = new Vector2[4];
 
         // Set pts
-        Vector2 start = (Vector2)((CmpNode)m_nodesCar0[0]).getPos();
-        Vector2 end = (Vector2)((CmpNode)m_nodesCar1[0]).getPos();
+        Vector2 start = ((CmpNode)m_nodesCar0[0]).getPos();
+        Vector2 end = ((CmpNode)m_nodesCar1[0]).getPos();
 
         Vector2 center = new Vector2(0, transform.position.z + length / 2f);
 
@@ -713,9 +712,9 @@ public class CmpTileSet : MonoBehaviour
             }
 
             // Get free ones
-            List<Vector2> list2 = new List<Vector2>();
+            List<Vector2> freeStarts = new List<Vector2>();
 
-            // Draws without replacement, so list2 ends up as a random ordering of the unoccupied
+            // Draws without replacement, so freeStarts ends up as a random ordering of the unoccupied
             // options and its first entry is a random free one.
             int maxloop = options.Count;
             for (i = 0; i < maxloop; i++)
@@ -725,14 +724,14 @@ public class CmpTileSet : MonoBehaviour
 
                 if (getCarPathPosSafe(temp))
                 {
-                    list2.Add(temp);
+                    freeStarts.Add(temp);
                 }
             }
 
             // Get the start and defend direction
-            if (list2.Count > 0)
+            if (freeStarts.Count > 0)
             {
-                start = list2[0];
+                start = freeStarts[0];
                 nodes.Remove(start);
 
                 options = new List<Vector2>();
@@ -778,7 +777,7 @@ public class CmpTileSet : MonoBehaviour
                 }
 
                 // Get free ones
-                List<Vector2> list3 = new List<Vector2>();
+                List<Vector2> freeEnds = new List<Vector2>();
 
                 maxloop = options.Count;
                 for (i = 0; i < maxloop; i++)
@@ -788,14 +787,14 @@ public class CmpTileSet : MonoBehaviour
 
                     if (getCarPathPosSafe(temp))
                     {
-                        list3.Add(temp);
+                        freeEnds.Add(temp);
                     }
                 }
 
-                if (list3.Count > 0)
+                if (freeEnds.Count > 0)
                 {
                     // Defend node
-                    end = list3[0];
+                    end = freeEnds[0];
 
                     pts[0] = start;
                     pts[3] = end;

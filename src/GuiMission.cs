@@ -273,7 +273,6 @@ public class GuiMission : MonoBehaviour
 	
 	private void setTitle(string msg)
 	{
-		string title = msg;
 		txtDtaTitle.scale = 0.8f; // 80%
 		// The title scale is 0.4 normally and 0.7 for "HOW TO PLAY" after halving.
 		if(msg=="HOW TO PLAY")
@@ -281,7 +280,7 @@ public class GuiMission : MonoBehaviour
 
 		txtDtaTitle.scale *= 0.5f;
 
-		txtDtaTitle.render(0, title, new Vector2(320f, 14f)*0.5f, true);
+		txtDtaTitle.render(0, msg, new Vector2(320f, 14f)*0.5f, true);
 
 		txtRender.updateRender();
 	}
@@ -779,7 +778,7 @@ public class GuiMission : MonoBehaviour
 		m_btnStart.hidden = !state;
 		m_btnMainMenu.hidden = !state;
 		
-		// Hiding the UI also ends any running enter, subtitle and slide coroutines.
+		// Hiding the UI stops the coroutines that were started by name.
 		if(!state)
 		{
 			StopCoroutine("e_subtitles");

@@ -40,7 +40,7 @@ public class LevelData {
     public LevelData() { }
 
 
-    //SET TITLE
+    //SET SUBTITLE
     public void setSubtitle(string lines) {
         subtitles = lines.Split('/');
     }
@@ -108,20 +108,20 @@ public class LevelData {
         }
 
         //DESTROY AND CLEAN UP NODES
-        List<Transform> _tileNodesActive = new List<Transform>();
+        List<Transform> _tileNodesUnused = new List<Transform>();
         int childCount = tilesNodes.childCount;
         for (int i = 0; i < childCount; i++) {
             Transform child = tilesNodes.GetChild(i);
             if (child.name.IndexOf("tile_") == -1) {
-                _tileNodesActive.Add(child);
+                _tileNodesUnused.Add(child);
             } else {
                 if (a_tempTilesAll.IndexOf(child.name) == -1) {
-                    _tileNodesActive.Add(child);
+                    _tileNodesUnused.Add(child);
                 }
             }
         }
 
-        foreach (Transform child in _tileNodesActive) {
+        foreach (Transform child in _tileNodesUnused) {
             Level.instance.disableTransform(child);
         }
 

@@ -51,11 +51,11 @@ public class LevelParser : MonoBehaviour {
 		lvl.init();
 		lvl.parseAndLinkTiles(tilesNodes);
 		LevelGenerator.instance.reset(lvl);
-		// Each a_protect entry maps a ScoringControl.e_type (stored as int key) to a speed scale
+		// Each a_protect entry maps a ScoringControl.e_type to a speed scale
 		// for an escort vehicle.
 		foreach (DictionaryEntry e in Level.level.a_protect) {
 			print(">> protect: " + e.Key + ", " + e.Value);
-			ScoringControl.e_type type = (ScoringControl.e_type) (int) e.Key;
+			ScoringControl.e_type type = (ScoringControl.e_type) e.Key;
 
 			int i;
 			Transform protectVehicle = null;

@@ -172,8 +172,7 @@ public class MasterControl : MonoBehaviour
     public void doShakeCameraUpdate()
     {
 		// Adds the constant jitter on top of the tween offset.
-		Vector3 pos = m_iTweenShakeNode.transform.position + getRandomConstantVector3();
-		nodeShake.localPosition = pos;
+		nodeShake.localPosition = m_iTweenShakeNode.transform.position + getRandomConstantVector3();
     }
 
     Vector3 getRandomConstantVector3()
@@ -229,12 +228,10 @@ public class MasterControl : MonoBehaviour
 
     void InitializeCameras ()
     {
-        Transform mainRig = camMain.transform;
-
         Quaternion camRot = Quaternion.Euler(camAngle, 0, 0);
         camFinger.transform.rotation = camRot;
         camFx.transform.rotation = camRot;
-        mainRig.rotation = camRot;
+        camMain.transform.rotation = camRot;
 
         Vector3 pos = this.transform.position;
         pos.y = camHeight;
@@ -805,16 +802,16 @@ public class MasterControl : MonoBehaviour
     int fnGetClosestCacheInput(TouchWrap to)
     {
         // The nearness limit is 2, becoming 4 with two touches and 12 with one.
-        float distancethreshhold1Touch = 2;
+        float distanceThreshold = 2;
         //establish if is beginning of a gesture from the pos of the second finger
         if (Input.touchCount == 2)
         {
-            distancethreshhold1Touch = 4;
+            distanceThreshold = 4;
             //meaning that one of the input can be a gesture that is starting but not a second finger already touching the screen
         }
         else if (Input.touchCount == 1)
         {
-            distancethreshhold1Touch = 12;
+            distanceThreshold = 12;
         }
 
         float deltaA = (to.position - cA.position).magnitude;
@@ -829,7 +826,7 @@ public class MasterControl : MonoBehaviour
         int resScoreB = 0;
 
         float bearingThreshold = 5.625f;
-        if (to.deltaPosition.magnitude > distancethreshhold1Touch)
+        if (to.deltaPosition.magnitude > distanceThreshold)
         {
             float deltaAngleA = Mathf.Abs(fnGetRadAngleDiff(fnGetRadAngle(cA.deltaPosition), fnGetRadAngle(to.deltaPosition)));
             float deltaAngleB = Mathf.Abs(fnGetRadAngleDiff(fnGetRadAngle(cB.deltaPosition), fnGetRadAngle(to.deltaPosition)));
@@ -863,7 +860,7 @@ public class MasterControl : MonoBehaviour
             }
         }
 
-        if (deltaA <= distancethreshhold1Touch && deltaB <= distancethreshhold1Touch)
+        if (deltaA <= distanceThreshold && deltaB <= distanceThreshold)
         {
             if (deltaA < deltaB)
             {
@@ -876,11 +873,11 @@ public class MasterControl : MonoBehaviour
         }
         else
         {
-            if (deltaA <= distancethreshhold1Touch)
+            if (deltaA <= distanceThreshold)
             {
                 resScoreA += 1;
             }
-            if (deltaB <= distancethreshhold1Touch)
+            if (deltaB <= distanceThreshold)
             {
                 resScoreB += 1;
             }

@@ -110,7 +110,7 @@ public class StopControl : MonoBehaviour {
 	{
 		GameObject g=new GameObject();
 		g.transform.parent=poolNode;
-		g.layer=9;
+		g.layer=MasterControl.LAYER_FX;
 		g.name="destroySign"+nr.ToString();
 		PlanePlain s=g.AddComponent<PlanePlain>();
 		s.material=material;
