@@ -104,15 +104,15 @@ public class BulletGenerator : MonoBehaviour
 	
 	private void fnMuzzleDispose(PlanePlain pl)
 	{
-		int num = pl.id;
+		int muzzleType = pl.id;
 		pl.visible(false);
 		
-		if(num < m_plnMuzzleUsed.Count && num < m_plnMuzzleFree.Count)
+		if(muzzleType < m_plnMuzzleUsed.Count && muzzleType < m_plnMuzzleFree.Count)
 		{
-			if(m_plnMuzzleUsed[num].IndexOf(pl) != -1)
+			if(m_plnMuzzleUsed[muzzleType].IndexOf(pl) != -1)
 			{
-				m_plnMuzzleUsed[num].Remove(pl);
-				m_plnMuzzleFree[num].Add(pl);
+				m_plnMuzzleUsed[muzzleType].Remove(pl);
+				m_plnMuzzleFree[muzzleType].Add(pl);
 			}
 		}
 	}
@@ -120,7 +120,7 @@ public class BulletGenerator : MonoBehaviour
 	private PlanePlain fnMuzzleCreate(int type)
 	{
 		GameObject obj = new GameObject();
-		obj.layer = 9;
+		obj.layer = MasterControl.LAYER_FX;
 		obj.name = "muzzle"+type.ToString();
 		obj.transform.parent = bulletObjs.transform;
 		
@@ -129,41 +129,41 @@ public class BulletGenerator : MonoBehaviour
 		pl.material = matMuzzle;
 		
 		// uv: type
-		float t = 1f;
+		float uvY = 1f;
 		float f = 1f;
 		
 		// w x h
 		if(type == 0)
 		{
 			f = 0.25f;
-			t = 0.5f;
+			uvY = 0.5f;
 		}
 		else if(type == 1)
 		{
 			f = 0.8f;
-			t = 0.5f;
+			uvY = 0.5f;
 		}
 		else if(type == 2)
 		{
 			f = 0.6f;
-			t = 0.5f;
+			uvY = 0.5f;
 		}
 		else if(type == 3)
 		{
 			f = 0.4f;
-			t = 0f;
+			uvY = 0f;
 		}
 		
 		int a = 0;
 		// The quad is 64 units scaled by f. For example, type 1 gives 51.2 x 51.2.
-		float x = 64f*f;
-		float y = 64f*f;
-		// Because a is 0, z is always 0 whatever LAYER_FX holds.
-		float px,py,z = a*MasterControl.LAYER_FX;
-		px = 0.5f;
-		py = 0.5f;
+		float width = 64f*f;
+		float height = 64f*f;
+		// Because a is 0, uvX is always 0 whatever LAYER_FX holds.
+		float uvW,uvH,uvX = a*MasterControl.LAYER_FX;
+		uvW = 0.5f;
+		uvH = 0.5f;
 		
-		pl.init(x,y,z,t,px,py);
+		pl.init(width,height,uvX,uvY,uvW,uvH);
 		pl.visible(false);
 		
 		return pl;

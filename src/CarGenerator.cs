@@ -101,12 +101,12 @@ public class CarGenerator : MonoBehaviour
 		
 		// Each coroutine started here reschedules itself, so this is the number of concurrent seed
 		// chains for the tile. For example, spawnFrequency 0.5 gives floor(3.5) = 3.
-		int MIN_CARS = (int)(0 + Mathf.Floor(tileSet.spawnFrequency * 7));
+		int seedNum = (int)(0 + Mathf.Floor(tileSet.spawnFrequency * 7));
 		
 		// add cars
 		if(tileSet.hasNodesCars)
 		{
-			for(int i=0; i<MIN_CARS; i++)
+			for(int i=0; i<seedNum; i++)
 				instance.StartCoroutine(instance.seedTileCar(tileSet, true));
 		}
 	}

@@ -45,9 +45,9 @@ public class CmpDecoCollide : MonoBehaviour {
 		init();
 	}
 
-	private void OnTriggerEnter(Collider collision) {
-		string c = collision.gameObject.name;
-		if (c.IndexOf("car") != -1 || c.IndexOf("truck") != -1 || c.IndexOf("tank") != -1 || c.IndexOf("finger") != -1) {
+	private void OnTriggerEnter(Collider collider) {
+		string otherName = collider.gameObject.name;
+		if (otherName.IndexOf("car") != -1 || otherName.IndexOf("truck") != -1 || otherName.IndexOf("tank") != -1 || otherName.IndexOf("finger") != -1) {
 				collide();
 		}
 	}

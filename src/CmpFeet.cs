@@ -121,7 +121,7 @@ public class CmpFeet : MonoBehaviour
 	}
 
 	#region public functions
-	public void SwitchMode(e_switchModes kickMode, Vector2 screenPos)
+	public void SwitchMode(e_switchModes mode, Vector2 screenPos)
 	{
 		// Cancels an auto-hide from an earlier kick so it cannot hide the new mode.
 		StopCoroutine("e_hideAfterSwipe");
@@ -137,11 +137,11 @@ public class CmpFeet : MonoBehaviour
 		
 		GameObject stompMesh = (GameObject)((ArrayList)m_feetMeshes[m_currentFeetId])[0];
 		GameObject kickMesh = (GameObject)((ArrayList)m_feetMeshes[m_currentFeetId])[1];
-		if(kickMode != this.switchMode)
+		if(mode != this.switchMode)
 		{
-			this.switchMode = kickMode;
+			this.switchMode = mode;
 
-			if(kickMode == e_switchModes.hidden)
+			if(mode == e_switchModes.hidden)
 			{
 				isConnectedGround = false;
 				
@@ -163,7 +163,7 @@ public class CmpFeet : MonoBehaviour
 				transform.localScale = new Vector3(1,1,1);
 				
 			}
-			else if(kickMode == e_switchModes.stomp)
+			else if(mode == e_switchModes.stomp)
 			{
 				posStartTouch = screenPos;
 			 
@@ -189,7 +189,7 @@ public class CmpFeet : MonoBehaviour
 				OnStompRayCast(new Vector3(screenPos.x,screenPos.y,0f));
 
 			}
-			else if(kickMode == e_switchModes.kick)
+			else if(mode == e_switchModes.kick)
 			{
 				stompMesh.renderer.enabled = false;
 				stompMesh.active = false;
@@ -298,8 +298,8 @@ public class CmpFeet : MonoBehaviour
 					if(!h.isKilled)
 						h.doKill();
 				}else if(t.name.IndexOf("decoCollide") != -1){
-					CmpDecoCollide h = (CmpDecoCollide)(t.GetComponent(typeof(CmpDecoCollide)));
-					if(h != null) h.collide();
+					CmpDecoCollide deco = (CmpDecoCollide)(t.GetComponent(typeof(CmpDecoCollide)));
+					if(deco != null) deco.collide();
 				}else if(t.name != "flee" && t.name.IndexOf("tile_") == -1){
 					if(arrayKickList.IndexOf(t) == -1){
 						arrayKickList.Add(t);
@@ -339,7 +339,7 @@ public class CmpFeet : MonoBehaviour
 			
 			float forceScalar = 1;
 			// m_kickForceScale is capped at 1, so forceScalar never exceeds 1 before the
-			// specialPower doubling. With s=0.4 the result is 1+(-0.6/1.5)*0.5 = 0.8.
+			// specialPower doubling. With m_kickForceScale 0.4 the result is 1+(-0.6/1.5)*0.5 = 0.8.
 			forceScalar = 1 + ((Mathf.Min(1f,m_kickForceScale) - 1f)/1.5f) * 0.5f;
 			
 			if(Constants.specialPower)

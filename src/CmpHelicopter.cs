@@ -250,7 +250,7 @@ public class CmpHelicopter : MonoBehaviour
 					if(!m_inRange)
 					{
 						float fltZRange = 360;
-						// The helicopter becomes active once the player comes within 360 units
+						// The helicopter comes into range once the player comes within 360 units
 						// along z; the shot timer starts then, so the first shot waits a full
 						// delay.
 						if (transform.position.z - fltZRange < MasterControl.playerPos.z)

@@ -274,7 +274,7 @@ public class CmpHuman : MonoBehaviour {
 	
 		
 		
-		// An empty path leaves the human unchanged. Any other path needs at least two points,
+		// An empty path changes only tileId. Any other path needs at least two points,
 		// because path[1] is read.
 		if(path.Length > 0)
 		{
@@ -442,7 +442,7 @@ public class CmpHuman : MonoBehaviour {
 									
 								if(!m_isShooting)
 								{
-									float friendlyAngle = Mathf.Atan2(
+									float angleFromPlayer = Mathf.Atan2(
 						                                       transform.position.x-
 							                                   MasterControl.playerPos.x, 
 							                                   transform.position.z-
@@ -450,7 +450,7 @@ public class CmpHuman : MonoBehaviour {
 									
 									
 									
-									transform.eulerAngles	= new Vector3(0,friendlyAngle,0);
+									transform.eulerAngles	= new Vector3(0,angleFromPlayer,0);
 									
 									
 									playAction();
@@ -588,16 +588,16 @@ public class CmpHuman : MonoBehaviour {
 			playRun();
 			SfxManager.playVoiceSet("copsNotice", transform.position);
 			
-            UnityEngine.Vector2[] patrolPath = new Vector2[2];
-            patrolPath[0] = new Vector2(transform.position.x, transform.position.z);
+            UnityEngine.Vector2[] runPath = new Vector2[2];
+            runPath[0] = new Vector2(transform.position.x, transform.position.z);
             
            
             
             // Runs to a random x within ±50 and 310–320 units beyond the player's z.
-            patrolPath[1] = new Vector2(0.0f + UnityEngine.Random.Range(-50.0f, 50.0f), MasterControl.playerPos.z+310+UnityEngine.Random.Range(0.0f, 10.0f));
+            runPath[1] = new Vector2(0.0f + UnityEngine.Random.Range(-50.0f, 50.0f), MasterControl.playerPos.z+310+UnityEngine.Random.Range(0.0f, 10.0f));
 
             
-            initWalking(tileId, patrolPath, true);
+            initWalking(tileId, runPath, true);
 
 			m_walkStartTime = 0.0f;
 
@@ -683,12 +683,12 @@ public class CmpHuman : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(0.2f);
 			
-		float v = (a_stompPosition - transform.position).magnitude;
+		float stompDistance = (a_stompPosition - transform.position).magnitude;
 		
 	 
 		
 		// A distant stomp makes the human pause in its action pose for 1–2.5 s before running.
-		if(v > 3500)
+		if(stompDistance > 3500)
 		{
 			m_walkingIndex = -1;
 			
@@ -700,20 +700,20 @@ public class CmpHuman : MonoBehaviour {
 		
 		if(!isKilled && tileId != null)
 		{
-			UnityEngine.Vector2[] patrolPath = new Vector2[2];
-			patrolPath[0] = new Vector2(transform.position.x, transform.position.z);
+			UnityEngine.Vector2[] runPath = new Vector2[2];
+			runPath[0] = new Vector2(transform.position.x, transform.position.z);
 			
 			// The human runs toward the edge away from the stomp, for example to x = -200 when the
 			// stomp is on its right.
 			if(a_stompPosition.x > transform.position.x)
 			{
-				patrolPath[1] = new Vector2(-200.0f, a_stompPosition.z);
+				runPath[1] = new Vector2(-200.0f, a_stompPosition.z);
 			} else
 			{
-				patrolPath[1] = new Vector2(200.0f, a_stompPosition.z);
+				runPath[1] = new Vector2(200.0f, a_stompPosition.z);
 			}
 			
-			initWalking(tileId, patrolPath, true);
+			initWalking(tileId, runPath, true);
 			
 			m_walkStartTime = 0.0f;
 		}
@@ -746,7 +746,7 @@ public class CmpHuman : MonoBehaviour {
 		
 		Vector2 spriteSize = new Vector2(28.0f/texDimension, 28.0f/texDimension);
 		
-		float fLY,  fX, fY;
+		float fLY,  fX;
 		
 			
 		float scale = 1.0f;
@@ -827,13 +827,9 @@ public class CmpHuman : MonoBehaviour {
 	{
 		float texRes = 1024.0f;
 		
-		Vector2 fv2RetCoord;
-		
 		// Converts pixel coordinates to UV with y flipped. For example, (708, 596) gives about
 		// (0.691, 0.418).
-		fv2RetCoord = new Vector2(x/texRes, (texRes -y)/texRes);
-		
-		return fv2RetCoord;
+		return new Vector2(x/texRes, (texRes -y)/texRes);
 		
 	}
 	

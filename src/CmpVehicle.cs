@@ -326,7 +326,7 @@ public class CmpVehicle: MonoBehaviour
 					float angle = Mathf.Atan2(dy, dx);
 					// Same degree convention as fnAngleFix. The hull yaw is subtracted because the
 					// turret angle is set in local space.
-					angle = ((angle*180/3.1415927f)+90)*-1;
+					angle = ((angle*180/Mathf.PI)+90)*-1;
 		            m_meshStatesTurrent[0].localEulerAngles = new Vector3(270, 0, (angle-transform.eulerAngles.y));
 
 					// Fires only when the tank is ahead of the player on z, no more than 300
@@ -338,14 +338,14 @@ public class CmpVehicle: MonoBehaviour
 					      if(transform.position.z - range < MasterControl.playerPos.z)
 					      {
 					      m_tankShootTimeLast = Time.time;
-						  Vector3 saveFrom = new Vector3(transform.position.x, transform.position.y+10, transform.position.z);
+						  Vector3 shotOrigin = new Vector3(transform.position.x, transform.position.y+10, transform.position.z);
 						  // The shot and the muzzle flash start 60 units along the aim line from a
 						  // point 10 above the tank.
-						  saveFrom = saveFrom + (tankTarget - saveFrom).normalized*60;
+						  shotOrigin = shotOrigin + (tankTarget - shotOrigin).normalized*60;
 					      SfxManager.playVoiceSet("tank", transform.position);
-						  BulletGenerator.shoot(saveFrom, tankTarget, 2);
+						  BulletGenerator.shoot(shotOrigin, tankTarget, 2);
 						SfxManager.play("shotTank", transform.position);
-						FxGenerator.explode(saveFrom, CmpExplode.e_type.muzzleFlash);
+						FxGenerator.explode(shotOrigin, CmpExplode.e_type.muzzleFlash);
 						Vector3 p2 = new Vector3(tankTarget.x,transform.position.y,tankTarget.z);
 						// Recoil: the tank is moved 5 units directly away from the target, in the
 						// horizontal plane only.
@@ -365,7 +365,7 @@ public class CmpVehicle: MonoBehaviour
 					Vector3 from = transform.position, to = new Vector3(pn.x, m_groundYOffest, pn.y);
 					if((to-from).sqrMagnitude < m_nodeRangeNext)
 					{
-						if(HumansType==0)
+						if(HumansType==CmpHuman.e_type.cop)
 						{
 						SfxManager.playVoiceSet("copsDrive", transform.position);
 						}
@@ -378,8 +378,8 @@ public class CmpVehicle: MonoBehaviour
 					Vector3 f = transform.TransformPoint(0,5f, 20);
 					Vector3 bk = transform.TransformPoint(0,5f, -20);
 
-					// The vehicle drives along its local -Z. The push is applied at a point 20
-					// units ahead of the pivot.
+					// The vehicle drives along its local -Z. The push is applied at local +Z 20,
+					// 20 units behind the pivot.
 					m_rigidBody.AddForceAtPosition(forwardDir * -m_acceleration, f);
 					Vector3 steerDir = transform.TransformDirection (Vector3.left);
 					Vector3 frontToDir = Vector3.Cross(transform.forward, dir);
@@ -555,7 +555,7 @@ public class CmpVehicle: MonoBehaviour
 
                 // Yaw plus 90 degrees, in radians. The two blast points lie 64 units on either
                 // side of the centre in the x-z plane, at y 0.
-                float ang = (transform.eulerAngles.y + 90) * 3.1415927f / 180;
+                float ang = (transform.eulerAngles.y + 90) * Mathf.PI / 180;
                 Vector3 p1, p2;
 			float dist = 64f;
                 if (type == e_type.truck && this.name.IndexOf("truck_06")==-1 && this.name.IndexOf("truck_03")==-1)
@@ -726,7 +726,7 @@ public class CmpVehicle: MonoBehaviour
 	private float fnAngleFix(float inp)
 	{
 		float ang_fix;
-		ang_fix = inp*180/3.1415927f;
+		ang_fix = inp*180/Mathf.PI;
 		return ang_fix * -1 - 90;
 	}
 }

@@ -141,7 +141,7 @@ public class FingerFxGenerator : MonoBehaviour
 		}
 		
 		// find oldest
-		int r2 = 0;
+		int oldestIdx = 0;
 		// With no free stamp, the one with the earliest timestamp is reused and its time is
 		// restamped.
 		float time = Time.time;
@@ -151,14 +151,14 @@ public class FingerFxGenerator : MonoBehaviour
 			if((float)instance.m_stampsTime[t.name] < time)
 			{
 				time = (float)instance.m_stampsTime[t.name];
-				r2 = i;
+				oldestIdx = i;
 			}
 		}
-		Transform t2 = (Transform)instance.m_stampsUse[r2];
-		instance.m_stampsTime[t2.name] = Time.time;
-		instance.m_stampsUse.Remove(t2);
-		instance.m_stampsUse.Add(t2);
-		return t2;
+		Transform oldest = (Transform)instance.m_stampsUse[oldestIdx];
+		instance.m_stampsTime[oldest.name] = Time.time;
+		instance.m_stampsUse.Remove(oldest);
+		instance.m_stampsUse.Add(oldest);
+		return oldest;
 	}
 	
 	

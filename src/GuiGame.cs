@@ -394,14 +394,13 @@ public class GuiGame : MonoBehaviour
     
     public void setScorePuleUpdateTween(float twVal)
     {
-        float min = twVal;
-        float max = 0.55f;
+        float pulseScale = twVal;
+        float restScale = 0.55f;
 
-        txtDtaNumbers.scale = max;
+        txtDtaNumbers.scale = restScale;
         txtDtaNumbers.render(0, m_scoreRenderString, Vector2.zero);
-        float w = txtDtaNumbers.txtList[0].width * GuiTools.scale;
 
-        txtDtaNumbers.scale = min;
+        txtDtaNumbers.scale = pulseScale;
         // The score is right-aligned. x = (640 - (width + 4) * 2) * 0.5 = 320 - width - 4, and y =
         // 39.
         txtDtaNumbers.render(0, m_scoreRenderString, (new Vector2(640 - (txtDtaNumbers.txtList[0].width + 4) * 2, 78)) * 0.5f, false);

@@ -302,8 +302,7 @@ public class HumanGenerator : MonoBehaviour {
                 int _waitA = (int)(2f + Mathf.Floor((1f-tileSet.spawnFrequency) * 2f));
                 int _waitB = _waitA + (int)(2f + Mathf.Floor((1f - tileSet.spawnFrequency) * 4f));
 
-                float _wait = (float)UnityEngine.Random.Range(_waitA, _waitB);
-                yield return new WaitForSeconds(_wait);
+                yield return new WaitForSeconds(UnityEngine.Random.Range(_waitA, _waitB));
 
                 // A fresh coroutine is started instead of looping, so the registration check above
                 // runs again every cycle.

@@ -51,15 +51,15 @@ public class ScoringControl : MonoBehaviour {
 		m_max_multipliers=0;
 		// Index is the sprite group from getTypeSpriteY_Idx, e.g. group 0 (humans) gives 50 points
 		// and group 8 (tank) gives 3000.
-		m_scoreArray.Add((int)50);
-		m_scoreArray.Add((int)100);
-		m_scoreArray.Add((int)250);
-		m_scoreArray.Add((int)500);
-		m_scoreArray.Add((int)750);
-		m_scoreArray.Add((int)1000);
-		m_scoreArray.Add((int)1500);
-		m_scoreArray.Add((int)2000);
-		m_scoreArray.Add((int)3000);
+		m_scoreArray.Add(50);
+		m_scoreArray.Add(100);
+		m_scoreArray.Add(250);
+		m_scoreArray.Add(500);
+		m_scoreArray.Add(750);
+		m_scoreArray.Add(1000);
+		m_scoreArray.Add(1500);
+		m_scoreArray.Add(2000);
+		m_scoreArray.Add(3000);
 		for(int i=0;i<9;i++)
 		{
 			m_sprFree[i]=new ArrayList();
@@ -379,7 +379,7 @@ public class ScoringControl : MonoBehaviour {
 			checkObjectives();
 			GuiGame.instance.setScore(instance.scoreCount);
 			// Pitch climbs with combo length, e.g. 5 queued hits give 1.0+0.2*1.4 = 1.28.
-			float fPitch=1.0f+((float)m_checkMultiplierScores.Count/25.0f)*1.4f;
+			float fPitch=1.0f+(m_checkMultiplierScores.Count/25.0f)*1.4f;
 			if(m_checkMultiplierScores.Count>2)
 			{
 				SfxManager.play("scored",fPitch);
@@ -614,13 +614,13 @@ public class ScoringControl : MonoBehaviour {
 	/// <summary>
 	/// Returns the sprite to its free pool once its tween has ended.
 	/// </summary>
-	private IEnumerator ieRemoveTween(float timeDelay,int arrayIdxGroup,PlanePlain spId,ScoreTweenData twId)
+	private IEnumerator ieRemoveTween(float timeDelay,int arrayIdxGroup,PlanePlain plane,ScoreTweenData tween)
 	{
 		yield return new WaitForSeconds(timeDelay);
-		fnSetSprVisible(spId,false);
-		m_sprUsed[arrayIdxGroup].Remove(spId);
-		m_sprFree[arrayIdxGroup].Add(spId);
-		m_tweens.Remove(twId);
+		fnSetSprVisible(plane,false);
+		m_sprUsed[arrayIdxGroup].Remove(plane);
+		m_sprFree[arrayIdxGroup].Add(plane);
+		m_tweens.Remove(tween);
 	}
 	/// <summary>
 	/// Returns null when every sprite of the group is in use; callers then show no sign.
@@ -684,7 +684,7 @@ public class ScoringControl : MonoBehaviour {
 		g.name="score";
 		PlanePlain s=g.AddComponent<PlanePlain>();
 		s.material=fadeMaterial;
-		// Signs get bigger with group value, from a scale of 0.6 for group 0 to about 0.79 for
+		// Signs get bigger with group value, from a scale of 0.6 for group 0 to about 0.82 for
 		// group 8.
 		float fScale=0.4f+(float)y/(9+2)*0.3f+0.2f;
 		float u=0.69140625f;
