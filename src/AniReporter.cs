@@ -80,11 +80,10 @@ public class AniReporter : MonoBehaviour
 		if(m_active)
 		{
 			// The backdrop's x swings between 4.95-40 and 4.95 over one 10.5 s cycle.
-			float posCalc = 4.951172f-m_shakeDis;
-			float scale = posCalc;
-			scale += fnGetSinLoop(10.5f)*m_shakeDis;
+			float posX = 4.951172f-m_shakeDis;
+			posX += fnGetSinLoop(10.5f)*m_shakeDis;
 			
-			tvBackground.transform.position = new Vector3(scale,tvBackground.transform.position.y, tvBackground.transform.position.z);
+			tvBackground.transform.position = new Vector3(posX,tvBackground.transform.position.y, tvBackground.transform.position.z);
 		}
 	}
 	public void init(float panicScale)
@@ -154,7 +153,6 @@ public class AniReporter : MonoBehaviour
 	float fnGetSinLoop(float intTime)
 	{
 		// Gives a sine with a period of intTime seconds, in the range -1..1.
-		float sin = Mathf.Sin((Time.time % intTime) / intTime * Mathf.PI *2);
-		return sin;
+		return Mathf.Sin((Time.time % intTime) / intTime * Mathf.PI *2);
 	}
 }

@@ -16,7 +16,7 @@ public class GuiTitle : MonoBehaviour
 	public ParticleEmitter FX_SmokeBkg;
 	
 	/// <summary>
-	/// True while the intro or the exit runs. Every button handler ignores touches while it is set.
+	/// True while the intro or the exit runs. Every button handler but the mute toggle ignores touches while it is set.
 	/// </summary>
 	bool m_transition;
 	
@@ -64,8 +64,7 @@ public class GuiTitle : MonoBehaviour
 		posY = (int)UIRelative.yPercentFrom(UIyAnchor.Bottom,55/refH,0);
 		m_sprWreath = UI.firstToolkit.addSprite("titleLaurelWreath_1.png",posX,posY);
 		m_sprPresents = UI.firstToolkit.addSprite("titleSoapPresents_1.png",posX,posY);
-		// Moves the presents sprite to its resting spot. fnInitweenTitle places it again before
-		// each intro.
+		// The presents sprite's first spot; fnInitweenTitle places it again before each intro.
 		GuiTools.setCTR_pos(m_sprPresents, 320,20);
 		
 		posX = (int)UIRelative.xPercentFrom(UIxAnchor.Left,12/refW,0);
@@ -136,7 +135,7 @@ public class GuiTitle : MonoBehaviour
 			// Setting firstPlay to 1 before starting is what makes Help different from Start.
 			PlayerPrefs.SetInt("firstPlay",1);
 			print("HELP BUTTON MODE");
-			// Calls this only after firstPlay is stored, so Start reads the flag.
+			// Calls this only after firstPlay is stored, so the briefing it opens reads the flag.
 			onTouchUpInsideStartBtn(sender);
 		}
 	}
@@ -315,10 +314,6 @@ public class GuiTitle : MonoBehaviour
 		fnInitweenTitle();
 		
 		yield return new WaitForSeconds(0.1f);
-		
-		// Shadows the field with the same value. Only the mute button's target height below uses
-		// it.
-		float  refH = 960;
 		
 		float t = 0.8f;
 		if(m_transition) iTween.ValueTo(gameObject, iTween.Hash("from", 0f,"to",1f,"time",t,"delay",0f,"onupdate","fnTweenBkgScroll","onUpdateTarget",gameObject,"easetype", iTween.EaseType.easeOutCubic));

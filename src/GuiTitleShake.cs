@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// iTween calls tweenShake with a value that falls from 1 to 0. Each call moves the title to a
-/// random spot within ±4 units of its rest position, times that value.
+/// random spot within ±4 units of x 160 and its rest y, times that value.
 /// </summary>
 public class GuiTitleShake : MonoBehaviour
 {

@@ -30,7 +30,6 @@ public class InitGameOver : MonoBehaviour {
 	
 	
 	#region Game Over Triggers
-	private static Dictionary<string, int> bh;
 	public static void trigger(string id){
 		if(!m_doExit){
 			Debug.Log("GAME OVER: \""+id+"\"");

@@ -8,9 +8,6 @@ public class InitMenu : MonoBehaviour {
     private static float timeFade = 0.2f;
     private static string m_lastState = string.Empty;
 
-    private static Dictionary<string, int>bf;
-    private static Dictionary<string, int> bg;
-
     void Start () {
         instance = this;
         StartCoroutine(e_init());

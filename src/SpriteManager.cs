@@ -50,8 +50,8 @@ public class LinkedSpriteManager : SpriteManager {
 			}
 			uvsChanged = true;
 		}
-		// A vertex count change reassigns uv, colors and triangles together and clears all flags;
-		// bounds are not recalculated in that frame.
+		// A vertex count change reassigns uv, colors and triangles together and clears the vertex,
+		// uv and colour flags; bounds are not recalculated in that frame.
 		if(vertCountChanged) {
 			mesh.uv = UVs;
 			mesh.colors = colors;

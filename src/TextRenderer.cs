@@ -19,8 +19,8 @@ public class TextRenderer : MonoBehaviour
 	float m_scale = 1;
 	void Awake()
 	{
-		m_mesh = transform.gameObject.AddComponent<MeshFilter>() as MeshFilter;	
-		m_render = transform.gameObject.AddComponent<MeshRenderer>() as MeshRenderer;
+		m_mesh = transform.gameObject.AddComponent<MeshFilter>();	
+		m_render = transform.gameObject.AddComponent<MeshRenderer>();
 		m_render.material = material;
 		m_render.enabled = false;
 		
