@@ -339,7 +339,7 @@ public class CmpFeet : MonoBehaviour
 			
 			float forceScalar = 1;
 			// m_kickForceScale is capped at 1, so forceScalar never exceeds 1 before the
-			// specialPower doubling. With m_kickForceScale 0.4 the result is 1+(-0.6/1.5)*0.5 = 0.8.
+			// specialPower doubling. With a kick scale of 0.4 the result is 1+(-0.6/1.5)*0.5 = 0.8.
 			forceScalar = 1 + ((Mathf.Min(1f,m_kickForceScale) - 1f)/1.5f) * 0.5f;
 			
 			if(Constants.specialPower)

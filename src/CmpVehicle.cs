@@ -378,8 +378,8 @@ public class CmpVehicle: MonoBehaviour
 					Vector3 f = transform.TransformPoint(0,5f, 20);
 					Vector3 bk = transform.TransformPoint(0,5f, -20);
 
-					// The vehicle drives along its local -Z. The push is applied at local +Z 20,
-					// 20 units behind the pivot.
+					// The vehicle drives along its local -Z. The push is applied at a point 20
+					// units behind the pivot.
 					m_rigidBody.AddForceAtPosition(forwardDir * -m_acceleration, f);
 					Vector3 steerDir = transform.TransformDirection (Vector3.left);
 					Vector3 frontToDir = Vector3.Cross(transform.forward, dir);

@@ -16,7 +16,7 @@ public class GuiTitle : MonoBehaviour
 	public ParticleEmitter FX_SmokeBkg;
 	
 	/// <summary>
-	/// True while the intro or the exit runs. Every button handler but the mute toggle ignores touches while it is set.
+	/// True while the intro or the exit runs. Every handler but the mute toggle ignores touches then.
 	/// </summary>
 	bool m_transition;
 	

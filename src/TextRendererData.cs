@@ -55,7 +55,7 @@ public class TextRendererData
 	}
 
 	public void addSpace(string key, float w, float texSize) {
-		// The space cell is w wide and 1 px tall, at the sheet's right edge and 4 px in from its bottom.
+		// The space cell is w wide and 1 px tall, flush right and 4 px up from the sheet's bottom.
 		addAbs(key, texSize - w, texSize - 4f, w, 1f);
 	}
 
